@@ -1,0 +1,58 @@
+using UnityEngine;
+
+namespace NS_ZenbeVex
+{
+    public class TAscendedSuperSaiyan : MainTransformationState
+    {
+        public override void InitTransformation()
+        {
+            base.InitTransformation();
+
+            m_name = "Ascended Super Saiyan";
+            m_displayName = "Ascended Super Saiyan";
+            m_abbr = "ASSJ";
+
+            m_isBaseForm = false;
+
+            m_startAura = BaseAssets.AuraStart_SSJ_FX;
+            m_cutsceneStartAura = null;
+            m_loopingAura = BaseAssets.Aura_SSJ_FX;
+
+            m_auraSoundID = BaseSounds.aura_ssj;
+            m_startSoundID = BaseSounds.transformation;
+            m_cutsceneStartSoundID = 0;
+
+            m_kiDrain = 10f;
+
+            m_damagePercentBonus = KingUtil.PercentToMult(77);
+            m_armorPercentBonus = KingUtil.PercentToMult(77);
+            m_attackSpeedPercentBonus = KingUtil.PercentToMult(0);
+            m_moveSpeedPercentBonus = KingUtil.PercentToMult(0);
+            m_healthRegenPercentBonus = KingUtil.PercentToMult(0);
+
+            m_chargeMultMod = 1.34f;
+            m_strainMult = 1.65f;
+            m_expCostMult = 3f;
+
+            m_hairIndex = EHairIndex.SSJ;
+
+            m_ssjhairMaterialOverride = BaseAssets.SSJ_Yellow;
+            m_eyeMaterial = BaseAssets.Eye_Cyan;
+            m_textColor = Color.yellow;
+            m_kiChargeColor = Color.yellow;
+
+            m_totalMasteryLevelsToUnlock = 13;
+
+            m_isUltraInstinct = false;
+            m_hasCutscene = false;
+            m_masteredHairMaterialOverride = null;
+
+            m_chestScale = 1.1f;
+            m_armScale = 1.1f;
+            m_legScale = 1.2f;
+            m_characterModelOverrideName = "";
+            m_cameraScale = 1f;
+            m_verticalCameraOffset = 0f;
+        }
+    }
+}
