@@ -8,6 +8,7 @@ using BepInEx.Configuration;
 using R2API;
 using R2API.Utils;
 using RoR2;
+using HG;
 using RoR2.UI;
 using RoR2.UI.MainMenu;
 using RoR2.Artifacts;
@@ -533,7 +534,7 @@ namespace NS_ZenbeVex
         }
 
         // https://docs.unity3d.com/ScriptReference/Animator.CrossFadeInFixedTime.html
-        public static void AnimatorPlayAnimation(Animator animator, string animName, float transitionTime, int layerIdx)
+        public static void AnimatorPlayAnimation(Animator animator, string animName, float transitionTime = 0f, int layerIdx = 0)
         {
             if (animator != null)
             {
@@ -1212,7 +1213,7 @@ namespace NS_ZenbeVex
             NetworkHandler localHandler = self.GetComponent<NetworkHandler>();
             if (localHandler != null)
             {
-                localHandler.CallCmdRefillKi(33.0f);
+                localHandler.CmdRefillKi(33.0f);
             }
         }
 

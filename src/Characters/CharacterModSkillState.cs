@@ -119,9 +119,9 @@ namespace NS_ZenbeVex
 
 		public Vector3 GetCameraPosition() => GetCameraHandler().GetCameraPosition();
 
-		protected bool IsCurrentAnimationStateRunning(string stateName, int layerIdx) => characterDirection.modelAnimator.GetCurrentAnimatorStateInfo(layerIdx).IsName(stateName);
+		protected bool IsCurrentAnimationStateRunning(string stateName, int layerIdx = 0) => characterDirection.modelAnimator.GetCurrentAnimatorStateInfo(layerIdx).IsName(stateName);
 
-		protected bool IsCurrentlyTransitioningState(int layerIdx) => characterDirection.modelAnimator.GetAnimatorTransitionInfo(layerIdx).anyState;
+		protected bool IsCurrentlyTransitioningState(int layerIdx = 0) => characterDirection.modelAnimator.GetAnimatorTransitionInfo(layerIdx).anyState;
 
 		protected Vector3 GetAimRayDirectionXZ() { var d = GetAimRay().direction; d.y = 0f; return d; }
 

@@ -194,7 +194,7 @@ namespace NS_ZenbeVex
         void CmdSetAnimationParameters(AnimationParameters animParams)
         {
             m_animationParameters = animParams;
-            CallRpcSetAnimationParameters(animParams);
+            RpcSetAnimationParameters(animParams);
         }
 
         private void NetworkAnimationParameters()
@@ -203,12 +203,12 @@ namespace NS_ZenbeVex
             {
                 if (isServer)
                 {
-                    this.CallRpcSetAnimationParameters(m_animationParameters);
+                    this.RpcSetAnimationParameters(m_animationParameters);
                     return;
                 }
                 if (isClient)
                 {
-                    this.CallCmdSetAnimationParameters(m_animationParameters);
+                    this.CmdSetAnimationParameters(m_animationParameters);
                 }
             }
         }
@@ -253,8 +253,8 @@ namespace NS_ZenbeVex
 
             if (Time.time > netMsgTimer)
             {
-                this.CallCmdSetMaxKi(this.gameObject, m_kiHandler.GetMaxKi());
-                this.CallCmdSetCurrentKi(this.gameObject, m_kiHandler.GetCurrentKi());
+                this.CmdSetMaxKi(this.gameObject, m_kiHandler.GetMaxKi());
+                this.CmdSetCurrentKi(this.gameObject, m_kiHandler.GetCurrentKi());
             }
         }
 
@@ -283,7 +283,7 @@ namespace NS_ZenbeVex
         [Command]
         public void CmdRefillKi(float percentVal)
         {
-            CallRpcRefillKi(percentVal);
+            RpcRefillKi(percentVal);
         }
 
         [ClientRpc]
@@ -326,7 +326,7 @@ namespace NS_ZenbeVex
             }
 
             InternalTransformIntoNetworked(characterGO, transformationStateName, masteryLevel);
-            CallRpcTransformIntoNetworked(characterGO, transformationStateName, masteryLevel);
+            RpcTransformIntoNetworked(characterGO, transformationStateName, masteryLevel);
         }
 
         [ClientRpc]
@@ -357,11 +357,11 @@ namespace NS_ZenbeVex
         {
             if (IsServer())
             {
-                this.CallRpcTransformIntoNetworked(this.gameObject, tState.GetName(), masteryLevel);
+                this.RpcTransformIntoNetworked(this.gameObject, tState.GetName(), masteryLevel);
             }
             else
             {
-                this.CallCmdTransformIntoNetworked(this.gameObject, tState.GetName(), masteryLevel);
+                this.CmdTransformIntoNetworked(this.gameObject, tState.GetName(), masteryLevel);
             }
         }
         #endregion
@@ -387,15 +387,15 @@ namespace NS_ZenbeVex
                 transitionTime,
                 layerIdx);
 
-            CallRpcPlayAnimationNetworked(characterGO, animName, transitionTime, layerIdx, fromServerToAuthoritiveClient);
+            RpcPlayAnimationNetworked(characterGO, animName, transitionTime, layerIdx, fromServerToAuthoritiveClient);
         }
 
-        public void PlayAnimationNetworked(GameObject characterGO, string animName, float transitionTime, int layerIdx, bool fromServerToAuthoritiveClient = false)
+        public void PlayAnimationNetworked(GameObject characterGO, string animName, float transitionTime = 0f, int layerIdx = 0, bool fromServerToAuthoritiveClient = false)
         {
             PlayAnimationNetworked(characterGO.GetComponent<CharacterDirection>(), animName, transitionTime, layerIdx, fromServerToAuthoritiveClient);
         }
 
-        public void PlayAnimationNetworked(CharacterDirection characterDirection, string animName, float transitionTime, int layerIdx, bool fromServerToAuthoritiveClient = false)
+        public void PlayAnimationNetworked(CharacterDirection characterDirection, string animName, float transitionTime = 0f, int layerIdx = 0, bool fromServerToAuthoritiveClient = false)
         {
             if (characterDirection.modelAnimator == null)
             {
@@ -404,11 +404,11 @@ namespace NS_ZenbeVex
             }
             if (this.IsServer())
             {
-                this.CallRpcPlayAnimationNetworked(characterDirection.gameObject, animName, transitionTime, layerIdx, fromServerToAuthoritiveClient);
+                this.RpcPlayAnimationNetworked(characterDirection.gameObject, animName, transitionTime, layerIdx, fromServerToAuthoritiveClient);
             }
             else if (this.IsClient())
             {
-                this.CallCmdPlayAnimationNetworked(characterDirection.gameObject, animName, transitionTime, layerIdx, false);
+                this.CmdPlayAnimationNetworked(characterDirection.gameObject, animName, transitionTime, layerIdx, false);
             }
 
             MainPlugin.AnimatorPlayAnimation(
@@ -430,7 +430,7 @@ namespace NS_ZenbeVex
 
             InternalPlaySoundEvent(source, soundID, odds, isVoice);
 
-            CallRpcPlaySoundNetworked(source, soundID, odds, isVoice);
+            RpcPlaySoundNetworked(source, soundID, odds, isVoice);
         }
 
         [ClientRpc]
@@ -456,7 +456,7 @@ namespace NS_ZenbeVex
             }
         }
 
-        public void PlaySoundNetworked(GameObject source, uint soundID, int odds, bool isVoice)
+        public void PlaySoundNetworked(GameObject source, uint soundID, int odds = 100, bool isVoice = false)
         {
             if (soundID == 0) { return; }
 
@@ -464,11 +464,11 @@ namespace NS_ZenbeVex
 
             if (IsServer())
             {
-                CallRpcPlaySoundNetworked(source, soundID, odds, isVoice);
+                RpcPlaySoundNetworked(source, soundID, odds, isVoice);
             }
             else
             {
-                CallCmdPlaySoundNetworked(source, soundID, odds, isVoice);
+                CmdPlaySoundNetworked(source, soundID, odds, isVoice);
             }  
         }
         #endregion
@@ -545,7 +545,7 @@ namespace NS_ZenbeVex
                 InternalApplyDamageNetworked(damageInfo, hurtboxGO);
             } else 
             {
-                CallCmdApplyDamageNetworked(new DamageInfoData(damageInfo), hurtboxGO);
+                CmdApplyDamageNetworked(new DamageInfoData(damageInfo), hurtboxGO);
             }
         }
         #endregion
@@ -581,7 +581,7 @@ namespace NS_ZenbeVex
             }
             else
             {
-                CallCmdApplyBuffNetworked(characterbodyGO, (int)buffIndex, buffDuration);
+                CmdApplyBuffNetworked(characterbodyGO, (int)buffIndex, buffDuration);
             }
         }
         #endregion
@@ -595,7 +595,7 @@ namespace NS_ZenbeVex
                 InternalSpawnFX(fxName, pos, rotation, lifetime, particleScale);
             }
 
-            CallRpcSpawnFXNetworked(fxName, pos, rotation, lifetime, particleScale, executeOnAuthorityForRPC);
+            RpcSpawnFXNetworked(fxName, pos, rotation, lifetime, particleScale, executeOnAuthorityForRPC);
         }
 
         [ClientRpc]
@@ -639,11 +639,11 @@ namespace NS_ZenbeVex
 
             if (IsServer())
             {
-                CallRpcSpawnFXNetworked(fx.name, pos, rotation, lifetime, particleScale, executeOnAuthorityForRPC);
+                RpcSpawnFXNetworked(fx.name, pos, rotation, lifetime, particleScale, executeOnAuthorityForRPC);
             }
             else
             {
-                CallCmdSpawnFXNetworked(fx.name, pos, rotation, lifetime, particleScale, executeOnAuthorityForRPC);
+                CmdSpawnFXNetworked(fx.name, pos, rotation, lifetime, particleScale, executeOnAuthorityForRPC);
             }
         }
         #endregion
@@ -652,7 +652,7 @@ namespace NS_ZenbeVex
         [Command]
         private void CmdSetDuoSkillDataNetworked(string newDuoSkillName)
         {
-            CallRpcSetDuoSkillDataNetworked(newDuoSkillName);
+            RpcSetDuoSkillDataNetworked(newDuoSkillName);
         }
 
         [ClientRpc]
@@ -678,11 +678,11 @@ namespace NS_ZenbeVex
             InternalSetDuoSkillDataNetworked(newDuoSkillName);
             if (IsServer())
             {
-                CallRpcSetDuoSkillDataNetworked(newDuoSkillName);
+                RpcSetDuoSkillDataNetworked(newDuoSkillName);
             }
             else
             {
-                CallCmdSetDuoSkillDataNetworked(newDuoSkillName);
+                CmdSetDuoSkillDataNetworked(newDuoSkillName);
             }
         }
         #endregion
@@ -691,7 +691,7 @@ namespace NS_ZenbeVex
         [Command]
         private void CmdSetDuoSkillAcceptedNetworked(bool value)
         {
-            CallRpcSetDuoSkillAcceptedNetworked(value);
+            RpcSetDuoSkillAcceptedNetworked(value);
         }
 
         [ClientRpc]
@@ -715,11 +715,11 @@ namespace NS_ZenbeVex
             InternalSetDuoSkillAcceptedNetworked(value);
             if (IsServer())
             {
-                CallRpcSetDuoSkillAcceptedNetworked(value);
+                RpcSetDuoSkillAcceptedNetworked(value);
             }
             else
             {
-                CallCmdSetDuoSkillAcceptedNetworked(value);
+                CmdSetDuoSkillAcceptedNetworked(value);
             }
         }
         #endregion
@@ -728,7 +728,7 @@ namespace NS_ZenbeVex
         [Command]
         public void CmdSetCanUseDuoSkillForStageNetworked(bool value)
         {
-            CallRpcSetCanUseDuoSkillForStageNetworked(value);
+            RpcSetCanUseDuoSkillForStageNetworked(value);
         }
 
         [ClientRpc]
@@ -744,7 +744,7 @@ namespace NS_ZenbeVex
         public void CmdSetCharacterStatsNetworked(NetworkedStats networkedStats)
         {
             InternalSetCharacterStatsNetworked(networkedStats);
-            CallRpcSetCharacterStatsNetworked(networkedStats);
+            RpcSetCharacterStatsNetworked(networkedStats);
         }
 
         [ClientRpc]
@@ -768,7 +768,7 @@ namespace NS_ZenbeVex
 
             if (Time.time > netMsgTimer)
             {
-                CallCmdSetCharacterStatsNetworked(GetComponent<NetworkedStatsHandler>().GetNetworkedStats());
+                CmdSetCharacterStatsNetworked(GetComponent<NetworkedStatsHandler>().GetNetworkedStats());
             }
         }
 
@@ -804,7 +804,7 @@ namespace NS_ZenbeVex
                 InternalOnKilledNetworked(attackerGO, victimMaxHealth);
                 return;
             }
-            CallRpcOnKilledNetworked(attackerGO, victimMaxHealth);
+            RpcOnKilledNetworked(attackerGO, victimMaxHealth);
         }
         #endregion
 
@@ -838,7 +838,7 @@ namespace NS_ZenbeVex
                 InternalOnDamagedNetworked(attackerGO, damageDealt, victimMaxHealth);
                 return;
             }
-            CallRpcOnDamagedNetworked(attackerGO, damageDealt, victimMaxHealth);
+            RpcOnDamagedNetworked(attackerGO, damageDealt, victimMaxHealth);
         }
         #endregion
 
@@ -888,7 +888,7 @@ namespace NS_ZenbeVex
             }
             if (callOnClients)
             {
-                CallRpcCallFunction(assemblyName, classTypeName, functionName, param_GO, isStaticFunction, checkAuthority);
+                RpcCallFunction(assemblyName, classTypeName, functionName, param_GO, isStaticFunction, checkAuthority);
             }
         }
         #endregion
@@ -906,7 +906,7 @@ namespace NS_ZenbeVex
 
             if (IsClient() && !IsServer())
             {
-                CallCmdSetGrabbedMotorPositions(enemies, position);
+                CmdSetGrabbedMotorPositions(enemies, position);
                 return;
             }
 
@@ -961,7 +961,7 @@ namespace NS_ZenbeVex
 
             if (!hasAuthority)
             {
-                CallRpcTeleportBody(bodyGO, position, resetState);
+                RpcTeleportBody(bodyGO, position, resetState);
             }
         }
 

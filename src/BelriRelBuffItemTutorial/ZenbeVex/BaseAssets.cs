@@ -3,7 +3,6 @@ using System.Reflection.Emit;
 using BepInEx;
 using RoR2;
 using RoR2.Projectile;
-using MonoMod.RuntimeDetour;
 using R2API;
 using R2API.Utils;
 using MonoMod.Cil;

@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using Mono.Cecil.Cil;
-using MonoMod.RuntimeDetour;
 using RoR2;
 using RoR2.Skills;
 using UnityEngine;

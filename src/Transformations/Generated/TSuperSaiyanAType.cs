@@ -3,19 +3,12 @@ using HG;
 using KinematicCharacterController;
 using On;
 using R2API;
-using Rewired.ComponentControls.Effects;
 using RoR2;
-using RoR2.VisionSource;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using UnityEngine.TextCore.LowLevel;
 using UnityEngine.AddressableAssets;
-using Rewired.Utils;
-using ZenbeVex.Components;
 using UnityEngine.Events;
-using Assets.Scripts.RoR2.Patches.Character;
-using UnityEngine.Localization.PropertyVariants;
 
 namespace NS_ZenbeVex
 {

@@ -1,6 +1,5 @@
 using BepInEx;
 using BepInEx.Configuration;
-using R2API.Networking.Interfaces;
 using R2API.Utils;
 using RoR2;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using BepInEx;
 using EntityStates;
 using HG;
 using R2API;
-using R2API.Networking;
 using R2API.Utils;
 using RoR2;
 using RoR2.CharacterAI;

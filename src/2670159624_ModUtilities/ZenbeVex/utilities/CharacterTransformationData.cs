@@ -3,7 +3,6 @@ namespace NS_ZenbeVex;
 using R2API;
 using UnityEngine;
 using EntityStates;
-using R2API.Networking;
 using UnityEngine.Networking;
 
 public abstract class CharacterTransformationData : CharacterModComponent {

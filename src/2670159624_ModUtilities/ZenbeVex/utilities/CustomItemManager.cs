@@ -2,7 +2,6 @@ namespace NS_ZenbeVex;
 using R2API;
 using R2API.Utils;
 using RoR2;
-using R2API.Networking.Interfaces;
 using UnityEngine;
 
 public class RegisteredItem {

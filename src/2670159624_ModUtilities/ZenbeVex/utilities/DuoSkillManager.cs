@@ -3,7 +3,6 @@ namespace NS_ZenbeVex;
 using System.Collections.Generic;
 using System.Linq;
 using EntityStates;
-using R2API.Networking;
 using UnityEngine;
 using UnityEngine.Networking;
 using Language = RoR2.Language;

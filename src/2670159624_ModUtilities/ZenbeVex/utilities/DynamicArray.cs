@@ -1,5 +1,4 @@
 namespace NS_ZenbeVex;
-using R2API.Networking.Interfaces;
 using R2API.Utils;
 using RoR2;
 using System.Collections.Generic;

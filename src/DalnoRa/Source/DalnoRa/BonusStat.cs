@@ -4,7 +4,7 @@ namespace NS_ZenbeVex
 {
     public struct BonusStat
     {
-        public BonusStat(string newStatName, float newBaseValue, float newMultValue)
+        public BonusStat(string newStatName, float newBaseValue, float newMultValue = 0f)
         {
 		    StatName = newStatName;
 		    BaseValue = newBaseValue;

@@ -1,4 +1,3 @@
-using R2API.AddressReferencedAssets;
 using System.Collections.Generic;
 using UnityEngine;
 

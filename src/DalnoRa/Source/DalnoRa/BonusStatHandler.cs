@@ -1,17 +1,12 @@
 using BepInEx;
 using BepInEx.Configuration;
 using MonoMod.Cil;
-using MonoMod.RuntimeDetour;
 using R2API;
-using R2API.AddressReferencedAssets;
-using R2API.Networking;
-using R2API.Networking.Interfaces;
 using R2API.Utils;
 using RoR2;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Networking.NetworkSystem;
 
 namespace NS_ZenbeVex
 {

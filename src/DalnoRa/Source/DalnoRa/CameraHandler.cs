@@ -1,5 +1,3 @@
-using R2API.Networking.Interfaces;
-using R2API.Networking.Interfaces.Attribute;
 using RoR2;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using BepInEx.Configuration;
 using System.Collections.Generic;
 using System.Linq;
-using R2API.Networking;
 using RoR2;
 using RoR2.Skills;
 using UnityEngine;
@@ -1097,7 +1096,7 @@ namespace NS_ZenbeVex
 					}
 					else
 					{
-						GetNetworkHandler().CallRpcUltrainstinctDodge(kiLoss);
+						GetNetworkHandler().RpcUltrainstinctDodge(kiLoss);
 					}
 
 					UltraInstinctDodge_Visual();

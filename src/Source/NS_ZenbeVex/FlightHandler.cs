@@ -1,0 +1,7 @@
+namespace NS_ZenbeVex
+{
+    public class FlightHandler : CharacterModComponent
+    {
+        public void EndFlight(bool forced) { }
+    }
+}

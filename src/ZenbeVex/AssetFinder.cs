@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace NS_ZenbeVex
+{
+    public struct FoundAsset
+    {
+        public GameObject assetGO;
+    }
+
+    public static class AssetFinder
+    {
+        public static FoundAsset FindAsset(string assetName) { return default; }
+    }
+}

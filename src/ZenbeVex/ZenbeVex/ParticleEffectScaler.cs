@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace NS_ZenbeVex
+{
+    public class ParticleEffectScaler : MonoBehaviour
+    {
+        public void SetScale(float scale) { }
+    }
+}

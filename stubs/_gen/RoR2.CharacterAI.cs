@@ -1,0 +1,69 @@
+// GENERATED SKELETON
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.Events;
+using UnityEngine.AddressableAssets;
+using RoR2;
+using RoR2.Skills;
+using RoR2.Navigation;
+using RoR2.UI;
+using RoR2.CharacterAI;
+using EntityStates;
+using BepInEx.Configuration;
+using KinematicCharacterController;
+using Rewired;
+using Mono.Cecil.Cil;
+using Object = UnityEngine.Object;
+
+namespace RoR2.CharacterAI
+{
+    public class AISkillDriver : global::UnityEngine.MonoBehaviour
+    {
+        public bool activationRequiresAimConfirmation;
+        public bool activationRequiresTargetLoS;
+        public AISkillDriver.AimType aimType;
+        public AISkillDriver.ButtonPressType buttonPressType;
+        public string customName;
+        public float driverUpdateTimerOverride;
+        public bool ignoreNodeGraph;
+        public float maxDistance;
+        public float maxTargetHealthFraction;
+        public float maxUserHealthFraction;
+        public float minDistance;
+        public float minTargetHealthFraction;
+        public float minUserHealthFraction;
+        public float moveInputScale;
+        public AISkillDriver.MovementType movementType;
+        public AISkillDriver.TargetType moveTargetType;
+        public AISkillDriver nextHighPriorityOverride;
+        public bool noRepeat;
+        public SkillDef requiredSkill;
+        public bool requireEquipmentReady;
+        public bool requireSkillReady;
+        public bool resetCurrentEnemyOnNextDriverSelection;
+        public bool selectionRequiresAimTarget;
+        public bool selectionRequiresOnGround;
+        public bool selectionRequiresTargetLoS;
+        public bool shouldFireEquipment;
+        public bool shouldSprint;
+        public SkillSlot skillSlot;
+        public enum AimType : int { AtCurrentEnemy = 2 }
+        public enum ButtonPressType : int { Abstain = 1, Hold = 0, TapContinuous = 2 }
+        public enum MovementType : int { ChaseMoveTarget = 1 }
+        public enum TargetType : int { CurrentEnemy = 0 }
+    }
+    public class BaseAI : global::UnityEngine.MonoBehaviour
+    {
+        public CharacterBody body { get => default; set { } }
+        public struct SkillDriverEvaluation
+        {
+        }
+        public struct SkillDriverEvaluationContext
+        {
+        }
+    }
+}

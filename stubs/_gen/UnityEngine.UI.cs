@@ -1,0 +1,59 @@
+// GENERATED SKELETON
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.Events;
+using UnityEngine.AddressableAssets;
+using RoR2;
+using RoR2.Skills;
+using RoR2.Navigation;
+using RoR2.UI;
+using RoR2.CharacterAI;
+using EntityStates;
+using BepInEx.Configuration;
+using KinematicCharacterController;
+using Rewired;
+using Mono.Cecil.Cil;
+using Object = UnityEngine.Object;
+
+namespace UnityEngine.UI
+{
+    public class AspectRatioFitter : global::UnityEngine.EventSystems.UIBehaviour
+    {
+        public AspectRatioFitter.AspectMode aspectMode { get => default; set { } }
+        public enum AspectMode : int { WidthControlsHeight = 1 }
+    }
+    public class Button : global::UnityEngine.UI.Selectable
+    {
+        public Button.ButtonClickedEvent onClick { get => default; set { } }
+        public class ButtonClickedEvent : global::UnityEngine.Events.UnityEvent
+        {
+        }
+    }
+    public abstract class Graphic : global::UnityEngine.EventSystems.UIBehaviour
+    {
+        public Color color { get => default; set { } }
+    }
+    public class GraphicRaycaster : global::UnityEngine.EventSystems.UIBehaviour
+    {
+    }
+    public class Image : global::UnityEngine.UI.MaskableGraphic
+    {
+        public float fillAmount { get => default; set { } }
+        public Sprite sprite { get => default; set { } }
+    }
+    public abstract class MaskableGraphic : global::UnityEngine.UI.Graphic
+    {
+    }
+    public class Selectable : global::UnityEngine.EventSystems.UIBehaviour
+    {
+        public bool interactable { get => default; set { } }
+    }
+    public class Text : global::UnityEngine.UI.MaskableGraphic
+    {
+        public string text { get => default; set { } }
+    }
+}
