@@ -30,6 +30,9 @@ namespace StandIn
         public static event Action AfterFixedUpdate;
         // Run after Update and before LateUpdate (animation)
         public static event Action BeforeLateUpdate;
+        // Run by Reset: each part of the stand-in that keeps static state (catalogs, instance lists)
+        // registers the clearing of it here, from its static constructor
+        public static event Action OnReset;
         // Exceptions thrown by scripts' messages: Unity logs them and goes on
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -236,7 +239,8 @@ namespace StandIn
             foreach (GameObject root in s_roots.ToArray()) DestroyNow(root);
             s_roots.Clear(); s_awake.Clear(); s_started.Clear(); s_destroyQueue.Clear(); Errors.Clear();
             s_assetRoot = null; s_fixedAccumulator = 0f;
-            Time.Reset(); Input.Reset(); GUI.BeginFrame();
+            Time.Reset(); Input.Reset(); GUI.BeginFrame(); Debug.Logged.Clear();
+            OnReset?.Invoke();
         }
     }
 }

@@ -1,0 +1,36 @@
+// SKELETON: declarations only, to be given their behaviour
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.Events;
+using UnityEngine.AddressableAssets;
+using RoR2;
+using RoR2.Skills;
+using RoR2.Navigation;
+using RoR2.UI;
+using RoR2.CharacterAI;
+using EntityStates;
+using BepInEx.Configuration;
+using KinematicCharacterController;
+using Rewired;
+using Mono.Cecil.Cil;
+using Object = UnityEngine.Object;
+
+namespace RoR2
+{
+    public partial class Loadout
+    {
+        public Loadout.BodyLoadoutManager bodyLoadoutManager;
+        public partial class BodyLoadoutManager
+        {
+            public uint GetSkinIndex(BodyIndex bodyIndex) { throw new System.NotImplementedException(); }
+        }
+    }
+    public partial class UserProfile
+    {
+        public Loadout loadout;
+    }
+}

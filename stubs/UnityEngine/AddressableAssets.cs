@@ -1,0 +1,33 @@
+// SKELETON: declarations only, to be given their behaviour
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.Events;
+using UnityEngine.AddressableAssets;
+using RoR2;
+using RoR2.Skills;
+using RoR2.Navigation;
+using RoR2.UI;
+using RoR2.CharacterAI;
+using EntityStates;
+using BepInEx.Configuration;
+using KinematicCharacterController;
+using Rewired;
+using Mono.Cecil.Cil;
+using Object = UnityEngine.Object;
+
+namespace UnityEngine.AddressableAssets
+{
+    public partial class AssetReference
+    {
+    }
+    public partial class AssetReferenceGameObject : global::UnityEngine.AddressableAssets.AssetReferenceT<UnityEngine.GameObject>
+    {
+    }
+    public partial class AssetReferenceT<TObject> : global::UnityEngine.AddressableAssets.AssetReference
+    {
+    }
+}

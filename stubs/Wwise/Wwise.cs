@@ -1,0 +1,31 @@
+// SKELETON: declarations only, to be given their behaviour
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.Events;
+using UnityEngine.AddressableAssets;
+using RoR2;
+using RoR2.Skills;
+using RoR2.Navigation;
+using RoR2.UI;
+using RoR2.CharacterAI;
+using EntityStates;
+using BepInEx.Configuration;
+using KinematicCharacterController;
+using Rewired;
+using Mono.Cecil.Cil;
+using Object = UnityEngine.Object;
+
+public partial class AkEvent : global::UnityEngine.MonoBehaviour
+{
+    public List<int> triggerList;
+}
+public static partial class AkSoundEngine
+{
+    public static uint PostEvent(string in_pszEventName, GameObject in_gameObjectID) { throw new System.NotImplementedException(); }
+    public static uint PostEvent(uint in_eventID, GameObject in_gameObjectID) { throw new System.NotImplementedException(); }
+    public static void StopPlayingID(uint in_playingID) { }
+}
