@@ -854,6 +854,7 @@ namespace NS_ZenbeVex
 
             // Passive Skills
             s_delegate_OnStageStarted += DuoSkillHandler.OnStageStarted_Hook;
+            PowerLevelHandler.s_onProcessExpGain_Delegate += ZenkaiHandler.OnProcessExpGain_Hook;
 
             On.RoR2.UI.CharacterSelectController.OnLoadoutChangedGlobal += CharacterSelectController_OnLoadoutChangedGlobal;
         }

@@ -21,11 +21,6 @@ using Object = UnityEngine.Object;
 
 namespace RoR2.Skills
 {
-    public static partial class SkillCatalog
-    {
-        public static int FindSkillIndexByName(string skillName) { throw new System.NotImplementedException(); }
-        public static SkillDef GetSkillDef(int skillDefIndex) { throw new System.NotImplementedException(); }
-    }
     public partial class SkillDef : global::UnityEngine.ScriptableObject
     {
         public SerializableEntityStateType activationState;

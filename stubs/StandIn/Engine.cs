@@ -33,6 +33,9 @@ namespace StandIn
         // Run by Reset: each part of the stand-in that keeps static state (catalogs, instance lists)
         // registers the clearing of it here, from its static constructor
         public static event Action OnReset;
+        // Which local player's keyboard Input reads while a component's message runs (0 when unowned);
+        // the game's side sets it to find the player who controls the component's object
+        public static Func<Component, int> InputOwner;
         // Exceptions thrown by scripts' messages: Unity logs them and goes on
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -131,6 +134,7 @@ namespace StandIn
         {
             MethodInfo method = FindMessage(c.GetType(), message);
             if (method == null) return;
+            Input.CurrentPlayer = InputOwner?.Invoke(c) ?? 0;
             try
             {
                 object result = method.Invoke(c, null);
@@ -222,6 +226,7 @@ namespace StandIn
                 else { mb.m_invokes.RemoveAt(i); i--; }
                 MethodInfo method = FindMessage(mb.GetType(), inv.method);
                 if (method == null) continue;
+                Input.CurrentPlayer = InputOwner?.Invoke(mb) ?? 0;
                 try { method.Invoke(mb, null); }
                 catch (TargetInvocationException e) { LogError(e.InnerException); }
             }

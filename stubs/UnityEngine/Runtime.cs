@@ -22,30 +22,40 @@ namespace UnityEngine
         internal static void Reset() { time = deltaTime = s_frameDelta = fixedTime = 0f; frameCount = 0; }
     }
 
+    // One keyboard per local player: in the game each player's machine has its own; here the engine
+    // points Input at the keyboard of the player who owns the object whose message it is calling
     public static class Input
     {
-        private static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_heldLastFrame = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_pressed = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_released = new HashSet<KeyCode>();
+        private sealed class Keyboard
+        {
+            public readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), next = new HashSet<KeyCode>(),
+                pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+        }
+        private static readonly Dictionary<int, Keyboard> s_keyboards = new Dictionary<int, Keyboard>();
+        private static Keyboard Of(int player) => s_keyboards.TryGetValue(player, out Keyboard k) ? k : s_keyboards[player] = new Keyboard();
+        internal static int CurrentPlayer;
 
-        public static bool GetKey(KeyCode key) => s_held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => s_pressed.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_released.Contains(key);
+        public static bool GetKey(KeyCode key) => Of(CurrentPlayer).held.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => Of(CurrentPlayer).pressed.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => Of(CurrentPlayer).released.Contains(key);
 
-        // The driver's side: keys go down or up at the start of the next frame
-        private static readonly HashSet<KeyCode> s_nextHeld = new HashSet<KeyCode>();
-        public static void SetKey(KeyCode key, bool down) { if (down) s_nextHeld.Add(key); else s_nextHeld.Remove(key); }
+        // The driver's side: a key of a local player's keyboard goes down or up at the start of the next frame
+        public static void SetKey(KeyCode key, bool down, int player = 0)
+        {
+            if (down) Of(player).next.Add(key); else Of(player).next.Remove(key);
+        }
 
         internal static void NextFrame()
         {
-            s_heldLastFrame.Clear(); s_heldLastFrame.UnionWith(s_held);
-            s_held.Clear(); s_held.UnionWith(s_nextHeld);
-            s_pressed.Clear(); s_released.Clear();
-            foreach (KeyCode k in s_held) if (!s_heldLastFrame.Contains(k)) s_pressed.Add(k);
-            foreach (KeyCode k in s_heldLastFrame) if (!s_held.Contains(k)) s_released.Add(k);
+            foreach (Keyboard k in s_keyboards.Values)
+            {
+                k.pressed.Clear(); k.released.Clear();
+                foreach (KeyCode key in k.next) if (!k.held.Contains(key)) k.pressed.Add(key);
+                foreach (KeyCode key in k.held) if (!k.next.Contains(key)) k.released.Add(key);
+                k.held.Clear(); k.held.UnionWith(k.next);
+            }
         }
-        internal static void Reset() { s_held.Clear(); s_heldLastFrame.Clear(); s_pressed.Clear(); s_released.Clear(); s_nextHeld.Clear(); }
+        internal static void Reset() { s_keyboards.Clear(); CurrentPlayer = 0; }
     }
 
     public struct Resolution

@@ -41,7 +41,7 @@ namespace NS_ZenbeVex
 
         private void AttemptTransformation()
         {
-            var masterIndexList = CharacterModDataManager.GetCharacterNameData(GetCachedCharacterNameValue()).ValidMainTransformationsIndexes;
+            var masterIndexList = new System.Collections.Generic.List<int>(CharacterModDataManager.GetCharacterNameData(GetCachedCharacterNameValue()).ValidMainTransformationsIndexes);
 
             for (int i = 0; i < masterIndexList.Count; i++)
             {

@@ -25,7 +25,7 @@ namespace NS_ZenbeVex
 
         public void Apply(TransformationState tState)
         {
-            if (!tState.IsBaseForm() && tState.GetTransformationType() == ETransformationType.KAIOKEN && m_TMElements != null)
+            if (!tState.IsBaseForm() && tState.GetTransformationType() == ETransformationType.MAIN && m_TMElements != null)
             {
                 foreach (var tEle in m_TMElements)
                 {

@@ -25,13 +25,13 @@ namespace NS_ZenbeVex
         }
         public static void AddChosenRuntimeTransformationIndex(int newIndex, ETransformationType tType)
         {
-            if (tType == ETransformationType.KAIOKEN)
+            if (tType == ETransformationType.MAIN)
             {
                 List<int> newMainTransformationIndices = new List<int>();
                 foreach (var idx in m_chosenRuntimeTransformationIndexes)
                 {
                     TransformationState tState = AllLoadedTransformations[idx];
-                    if (tState.GetTransformationType() == ETransformationType.KAIOKEN && tState is MainTransformationState)
+                    if (tState.GetTransformationType() == ETransformationType.MAIN && tState is MainTransformationState)
                     {
                         newMainTransformationIndices.Add(idx);
                     }
@@ -42,7 +42,7 @@ namespace NS_ZenbeVex
                 {
                     int idx = m_chosenRuntimeTransformationIndexes[i];
                     TransformationState tState = AllLoadedTransformations[idx];
-                    if (tState.GetTransformationType() == ETransformationType.KAIOKEN && tState is MainTransformationState)
+                    if (tState.GetTransformationType() == ETransformationType.MAIN && tState is MainTransformationState)
                     {
                         m_chosenRuntimeTransformationIndexes.RemoveAt(i);
                     }
@@ -94,7 +94,7 @@ namespace NS_ZenbeVex
                 {
                     if (tState.IsBaseForm() == false || (tState.IsBaseForm() && includeBaseForm))
                     {
-                        if (tState.GetTransformationType() == ETransformationType.KAIOKEN)
+                        if (tState.GetTransformationType() == ETransformationType.MAIN)
                         {
                             MainTransformationState mainState = GetLoadedTransformation(tIdx) as MainTransformationState;
                             if (mainState != null)
@@ -119,7 +119,7 @@ namespace NS_ZenbeVex
                 TransformationState tState = AllLoadedTransformations[i];
                 if (tState != null && tState.IsBaseForm() == false)
                 {
-                    if (tState.GetTransformationType() == ETransformationType.KAIOKEN)
+                    if (tState.GetTransformationType() == ETransformationType.MAIN)
                     {
                         result.Add(i);
                     }
@@ -137,7 +137,7 @@ namespace NS_ZenbeVex
                 TransformationState tState = AllLoadedTransformations[tIdx];
                 if (tState != null && tState.IsBaseForm() == false)
                 {
-                    if (tState.GetTransformationType() == ETransformationType.KAIOKEN)
+                    if (tState.GetTransformationType() == ETransformationType.MAIN)
                     {
                         result.Remove(tIdx);
                     }
@@ -225,7 +225,7 @@ namespace NS_ZenbeVex
                 ultraInstinctState.SetFieldValue("m_armorPercentBonus", Mathf.Max(ultraInstinctState.GetArmorPercentBonus(), precedingState.GetArmorPercentBonus() + KingUtil.PercentToMult(100)));
                 ultraInstinctState.SetFieldValue("m_healthRegenPercentBonus", Mathf.Max(ultraInstinctState.GetHealthRegenPercentBonus(), precedingState.GetHealthRegenPercentBonus() + KingUtil.PercentToMult(10)));
                 ultraInstinctState.SetFieldValue("m_chargeMultMod", Mathf.Max(ultraInstinctState.GetChargeMultMod(), precedingState.GetChargeMultMod() + KingUtil.PercentToMult(100)));
-                ultraInstinctState.SetFieldValue("m_totalMasteryLevelsToUnlock", Mathf.Max(ultraInstinctState.GetTotalMasteryLevelsToUnlock(), precedingState.GetTotalMasteryLevelsToUnlock() + 10));
+                ultraInstinctState.SetFieldValue("m_totalMasteryLevelsToUnlock", Mathf.Max(ultraInstinctState.GetFieldValue<int>("m_totalMasteryLevelsToUnlock"), precedingState.GetFieldValue<int>("m_totalMasteryLevelsToUnlock") + 10));
             }
         }
         public static void OnRunStartGlobal_Event(Run obj)

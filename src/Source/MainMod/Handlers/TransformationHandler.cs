@@ -1128,7 +1128,7 @@ namespace NS_ZenbeVex
 			cutsceneState.m_transformationStateIndex = tStateIdx;
 			cutsceneState.cutsceneTime = cutsceneTime;
 			cutsceneState.forceToGround = false;
-			cutsceneState.instantZoomCam = cameraZoom;
+			cutsceneState.lerpingZoomCam = cameraZoom;
 			cutsceneState.AnimationStateToPlay = animationStateName;
 			cutsceneState.AnimationStateToPlayLayer = !GetCharacterMotor().isGrounded ? 1 : 0;
 
