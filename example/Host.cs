@@ -4,6 +4,7 @@
 using System.IO;
 using BepInEx;
 using BepInEx.Bootstrap;
+using Example.Pack;
 using NS_ZenbeVex;
 using StandIn;
 using UnityEngine;
@@ -33,6 +34,13 @@ namespace Example
             var manager = new GameObject("BepInEx_Manager");
             Plugin = manager.AddComponent<MainPlugin>();
             Chainloader.PluginInfos[MainPlugin.MOD_UID] = Plugin.Info;
+        }
+
+        // The character pack, a plug-in that depends on ZenbeVex, loads after it
+        public void LoadPack()
+        {
+            PackPlugin pack = Plugin.gameObject.AddComponent<PackPlugin>();
+            Chainloader.PluginInfos[PackPlugin.GUID] = pack.Info;
         }
 
         // Unity's part: frames of a fixed step for the given time

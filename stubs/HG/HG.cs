@@ -1,28 +1,12 @@
-// SKELETON: declarations only, to be given their behaviour
-using System;
-using System.Collections;
+// Stand-in for RoR2's HG utilities: GetComponentsCache hands out a list of a GameObject's components of
+// a type (the game reuses pooled lists; here each call gets a new one).
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.AddressableAssets;
-using RoR2;
-using RoR2.Skills;
-using RoR2.Navigation;
-using RoR2.UI;
-using RoR2.CharacterAI;
-using EntityStates;
-using BepInEx.Configuration;
-using KinematicCharacterController;
-using Rewired;
-using Mono.Cecil.Cil;
-using Object = UnityEngine.Object;
 
 namespace HG
 {
     public static partial class GetComponentsCache<T>
     {
-        public static List<T> GetGameObjectComponents(GameObject gameObject) { throw new System.NotImplementedException(); }
+        public static List<T> GetGameObjectComponents(GameObject gameObject) => new List<T>(gameObject.GetComponents<T>());
     }
 }

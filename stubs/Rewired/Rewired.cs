@@ -1,24 +1,5 @@
-// SKELETON: declarations only, to be given their behaviour
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.AddressableAssets;
-using RoR2;
-using RoR2.Skills;
-using RoR2.Navigation;
-using RoR2.UI;
-using RoR2.CharacterAI;
-using EntityStates;
-using BepInEx.Configuration;
-using KinematicCharacterController;
-using Rewired;
-using Mono.Cecil.Cil;
-using Object = UnityEngine.Object;
-
+// Stand-in for Rewired's input player: only the type, which NetworkUser.inputPlayer returns; the
+// stand-in's input is UnityEngine.Input.
 namespace Rewired
 {
     public partial class Player

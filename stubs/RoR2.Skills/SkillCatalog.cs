@@ -1,29 +1,45 @@
-// SKELETON: declarations only, to be given their behaviour
-using System;
-using System.Collections;
+// Stand-in for RoR2's SkillCatalog: the skill defs and skill families added through R2API, indexed in
+// the order they were added; a skill def is found by its skillName.
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.AddressableAssets;
-using RoR2;
-using RoR2.Skills;
-using RoR2.Navigation;
-using RoR2.UI;
-using RoR2.CharacterAI;
-using EntityStates;
-using BepInEx.Configuration;
-using KinematicCharacterController;
-using Rewired;
-using Mono.Cecil.Cil;
-using Object = UnityEngine.Object;
+using RoR2.ContentManagement;
+using StandIn;
 
 namespace RoR2.Skills
 {
     public static partial class SkillCatalog
     {
-        public static int FindSkillIndexByName(string skillName) { throw new System.NotImplementedException(); }
-        public static SkillDef GetSkillDef(int skillDefIndex) { throw new System.NotImplementedException(); }
+        private static readonly List<SkillDef> s_skillDefs = new List<SkillDef>();
+        private static readonly List<SkillFamily> s_skillFamilies = new List<SkillFamily>();
+        static SkillCatalog() { Engine.OnReset += () => { s_skillDefs.Clear(); s_skillFamilies.Clear(); }; }
+
+        public static IEnumerable<SkillDef> allSkillDefs { get { ContentManager.EnsureGameContent(); return s_skillDefs.ToArray(); } }
+        public static IEnumerable<SkillFamily> allSkillFamilies { get { ContentManager.EnsureGameContent(); return s_skillFamilies.ToArray(); } }
+
+        internal static bool AddSkillDef(SkillDef skillDef)
+        {
+            if (s_skillDefs.Contains(skillDef)) return false;
+            s_skillDefs.Add(skillDef);
+            return true;
+        }
+
+        internal static bool AddSkillFamily(SkillFamily skillFamily)
+        {
+            if (s_skillFamilies.Contains(skillFamily)) return false;
+            s_skillFamilies.Add(skillFamily);
+            return true;
+        }
+
+        // The index of the skill def with that skillName, -1 if there is none
+        public static int FindSkillIndexByName(string skillName)
+        {
+            ContentManager.EnsureGameContent();
+            return s_skillDefs.FindIndex(d => d && d.skillName == skillName);
+        }
+
+        public static SkillDef GetSkillDef(int skillDefIndex)
+        {
+            ContentManager.EnsureGameContent();
+            return skillDefIndex >= 0 && skillDefIndex < s_skillDefs.Count ? s_skillDefs[skillDefIndex] : null;
+        }
     }
 }

@@ -1,24 +1,5 @@
-// SKELETON: declarations only, to be given their behaviour
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.AddressableAssets;
-using RoR2;
-using RoR2.Skills;
-using RoR2.Navigation;
-using RoR2.UI;
-using RoR2.CharacterAI;
-using EntityStates;
-using BepInEx.Configuration;
-using KinematicCharacterController;
-using Rewired;
-using Mono.Cecil.Cil;
-using Object = UnityEngine.Object;
-
+// Stand-in for RoR2's ChildLocator: a model's component naming its child transforms. The mod only looks
+// for its presence on a character's model; nothing in the stand-in looks children up through it.
 public partial class ChildLocator : global::UnityEngine.MonoBehaviour
 {
 }

@@ -1,31 +1,14 @@
-// SKELETON: declarations only, to be given their behaviour
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.AddressableAssets;
-using RoR2;
-using RoR2.Skills;
-using RoR2.Navigation;
-using RoR2.UI;
-using RoR2.CharacterAI;
-using EntityStates;
-using BepInEx.Configuration;
-using KinematicCharacterController;
-using Rewired;
-using Mono.Cecil.Cil;
-using Object = UnityEngine.Object;
-
+// Stand-in for TextMesh Pro's uGUI text (TMPro.TMP_Text, TextMeshProUGUI): the text it shows; nothing is
+// rendered. The text is serialized, so a prefab's text is carried into its clones.
 namespace TMPro
 {
     public partial class TextMeshProUGUI : global::TMPro.TMP_Text
     {
     }
+
     public partial class TMP_Text : global::UnityEngine.UI.MaskableGraphic
     {
-        public string text { get => default; set { } }
+        [UnityEngine.SerializeField] protected string m_text = "";
+        public string text { get => m_text; set => m_text = value ?? ""; }
     }
 }

@@ -1,28 +1,29 @@
-// SKELETON: declarations only, to be given their behaviour
+// Stand-in for Unity's job system handle: a scheduled job runs when its handle is completed (the
+// stand-in has no worker threads). Copies of a handle share the job, so completing any copy runs it once.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.AddressableAssets;
-using RoR2;
-using RoR2.Skills;
-using RoR2.Navigation;
-using RoR2.UI;
-using RoR2.CharacterAI;
-using EntityStates;
-using BepInEx.Configuration;
-using KinematicCharacterController;
-using Rewired;
-using Mono.Cecil.Cil;
-using Object = UnityEngine.Object;
 
 namespace Unity.Jobs
 {
     public partial struct JobHandle
     {
-        public void Complete() { }
+        private sealed class Job
+        {
+            public Action work;
+            public bool done;
+        }
+
+        private Job m_job;
+
+        // The stand-in's scheduling of a job (e.g. by MusicController)
+        internal static JobHandle Schedule(Action work) => new JobHandle { m_job = new Job { work = work } };
+
+        public bool IsCompleted => m_job == null || m_job.done;
+
+        public void Complete()
+        {
+            if (m_job == null || m_job.done) return;
+            m_job.done = true;
+            m_job.work();
+        }
     }
 }

@@ -1,33 +1,14 @@
-// SKELETON: declarations only, to be given their behaviour
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.AddressableAssets;
-using RoR2;
-using RoR2.Skills;
-using RoR2.Navigation;
-using RoR2.UI;
-using RoR2.CharacterAI;
-using EntityStates;
-using BepInEx.Configuration;
-using KinematicCharacterController;
-using Rewired;
-using Mono.Cecil.Cil;
-using Object = UnityEngine.Object;
-
+// Stand-in for Unity's Addressables references: only the types, as fields of RoR2 components that the
+// mod sets to null (e.g. ProjectileController.ghostPrefabAddress). Nothing is loaded by address.
 namespace UnityEngine.AddressableAssets
 {
     public partial class AssetReference
     {
     }
-    public partial class AssetReferenceGameObject : global::UnityEngine.AddressableAssets.AssetReferenceT<UnityEngine.GameObject>
+    public partial class AssetReferenceT<TObject> : global::UnityEngine.AddressableAssets.AssetReference
     {
     }
-    public partial class AssetReferenceT<TObject> : global::UnityEngine.AddressableAssets.AssetReference
+    public partial class AssetReferenceGameObject : global::UnityEngine.AddressableAssets.AssetReferenceT<UnityEngine.GameObject>
     {
     }
 }

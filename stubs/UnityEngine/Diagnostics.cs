@@ -1,29 +1,22 @@
-// SKELETON: declarations only, to be given their behaviour
+// Stand-in for UnityEngine.Diagnostics: ForceCrash would end the game process; here it throws, so the
+// crash is seen by whoever drives the game (and recorded in Engine.Errors when a script's message did it).
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.AddressableAssets;
-using RoR2;
-using RoR2.Skills;
-using RoR2.Navigation;
-using RoR2.UI;
-using RoR2.CharacterAI;
-using EntityStates;
-using BepInEx.Configuration;
-using KinematicCharacterController;
-using Rewired;
-using Mono.Cecil.Cil;
-using Object = UnityEngine.Object;
 
 namespace UnityEngine.Diagnostics
 {
     public enum ForcedCrashCategory : int { FatalError = 1 }
+
     public static partial class Utils
     {
-        public static void ForceCrash(ForcedCrashCategory crashCategory) { }
+        public static void ForceCrash(ForcedCrashCategory crashCategory)
+        {
+            throw new ForcedCrashException(crashCategory);
+        }
+    }
+
+    public class ForcedCrashException : Exception
+    {
+        public ForcedCrashCategory Category { get; }
+        public ForcedCrashException(ForcedCrashCategory category) : base("Unity ForceCrash: " + category) { Category = category; }
     }
 }

@@ -18,7 +18,8 @@ namespace UnityEngine
         internal void NewInstanceId() => m_instanceId = s_nextId++;
         internal bool m_destroyed;
 
-        public string name { get; set; } = "";
+        private string m_name = "";
+        public virtual string name { get => m_name; set => m_name = value; }
 
         public int GetInstanceID() => m_instanceId;
         public override string ToString() => name + " (" + GetType().Name + ")";
@@ -121,6 +122,8 @@ namespace UnityEngine
 
         public GameObject gameObject => m_gameObject;
         public Transform transform => m_gameObject.transform;
+        // A component's name is its GameObject's, as in Unity (so a renamed clone is found by Find)
+        public override string name { get => m_gameObject != null ? m_gameObject.name : base.name; set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
         public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
 
         public T GetComponent<T>() => GetComponents<T>().FirstOrDefault();
@@ -134,9 +137,11 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var found = new List<T>();
+            // Active means active itself, counted from the searched object down: a prefab under the
+            // inactive asset root is searched like an active object (R2API's prefabs rely on it)
             void Walk(Transform t)
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+                if (!includeInactive && !t.gameObject.m_activeSelf) return;
                 found.AddRange(t.GetComponents<T>());
                 foreach (Transform child in t.m_children.ToArray()) Walk(child);
             }

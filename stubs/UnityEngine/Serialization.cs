@@ -1,28 +1,11 @@
-// SKELETON: declarations only, to be given their behaviour
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.AddressableAssets;
-using RoR2;
-using RoR2.Skills;
-using RoR2.Navigation;
-using RoR2.UI;
-using RoR2.CharacterAI;
-using EntityStates;
-using BepInEx.Configuration;
-using KinematicCharacterController;
-using Rewired;
-using Mono.Cecil.Cil;
-using Object = UnityEngine.Object;
-
+// Stand-in for UnityEngine.Serialization: the attribute naming a field's former serialized name
+// (meaningful only to Unity's asset loading, which the stand-in doesn't have).
 namespace UnityEngine.Serialization
 {
+    [System.AttributeUsage(System.AttributeTargets.Field, AllowMultiple = true)]
     public partial class FormerlySerializedAsAttribute : System.Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName) { }
+        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+        public string oldName { get; }
     }
 }

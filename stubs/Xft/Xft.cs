@@ -1,34 +1,23 @@
-// SKELETON: declarations only, to be given their behaviour
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
+// Stand-in for the Xffect particle library used by RoR2's effects: plain data with no rendering.
+// An XffectComponent plays once Active() is called; an EffectLayer carries the colour and scale the
+// mod writes.
 using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.AddressableAssets;
-using RoR2;
-using RoR2.Skills;
-using RoR2.Navigation;
-using RoR2.UI;
-using RoR2.CharacterAI;
-using EntityStates;
-using BepInEx.Configuration;
-using KinematicCharacterController;
-using Rewired;
-using Mono.Cecil.Cil;
-using Object = UnityEngine.Object;
 
 namespace Xft
 {
     public partial class EffectLayer : global::UnityEngine.MonoBehaviour
     {
-        public Color Color1;
-        public float MaxScaleCalue;
+        public Color Color1 = Color.white;
+        public float MaxScaleCalue = 1f;
     }
+
     public partial class XffectComponent : global::UnityEngine.MonoBehaviour
     {
-        public float Scale;
-        public void Active() { }
+        public float Scale = 1f;
+        private bool m_isActive;
+
+        public bool IsActive => m_isActive;
+
+        public void Active() => m_isActive = true;
     }
 }
