@@ -1,5 +1,5 @@
-// Starts the plug-in as BepInEx would and plays the game's loop on the player's input, read as lines
-// from standard input (see README.md).
+// Starts the plug-in as BepInEx would and plays the game on the player's input, read as lines from standard
+// input (see README.md); after each line it prints what the player would see and the state the line changed.
 using System;
 using System.IO;
 
@@ -10,15 +10,15 @@ namespace Example
         public static int Main(string[] args)
         {
             string configDir = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "ZenbeVex-example", "config");
-            var host = new Host(configDir);
-            host.LoadPlugin();
-            Console.WriteLine("Plug-in loaded; config: " + host.ConfigFilePath);
-            string line;
-            while ((line = Console.ReadLine()) != null)
+            var game = new Game(configDir);
+            foreach (string line in game.Start()) Console.WriteLine(line);
+
+            string input;
+            while ((input = Console.ReadLine()) != null)
             {
-                if (line.Trim().Length == 0) continue;
-                host.Run(0.1f);
-                Console.WriteLine("> " + line);
+                if (input.Trim().Length == 0 || input.TrimStart().StartsWith("#")) continue;
+                Console.WriteLine("> " + input.Trim());
+                foreach (string line in game.Do(input)) Console.WriteLine(line);
             }
             return 0;
         }

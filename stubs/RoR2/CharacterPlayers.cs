@@ -77,7 +77,9 @@ namespace RoR2
         // skill1..4, jump, sprint
         private static readonly KeyCode[] s_buttonKeys = { KeyCode.Mouse0, KeyCode.Mouse1, KeyCode.LeftShift, KeyCode.R, KeyCode.Space, KeyCode.LeftControl };
 
+        // A key pressed in a frame whose fixed steps ran before it went down still counts at the next push
         private readonly bool[] m_pressedSincePush = new bool[6];
+        private int m_lastPushFrame = -1;
         private CharacterBody m_feedingBody;
         internal float aimYaw;
         internal float aimPitch;
@@ -137,7 +139,7 @@ namespace RoR2
             InputBankTest bank = FeedableBank();
             if (!bank) return;
             for (int i = 0; i < s_buttonKeys.Length; i++)
-                if (Input.GetKeyDown(s_buttonKeys[i])) m_pressedSincePush[i] = true;
+                if (Input.GetKeyDown(s_buttonKeys[i]) && m_lastPushFrame != Time.frameCount) m_pressedSincePush[i] = true;
             FeedAxes(bank);
         }
 
@@ -146,6 +148,7 @@ namespace RoR2
             InputBankTest bank = FeedableBank();
             if (!bank) return;
             FeedAxes(bank);
+            m_lastPushFrame = Time.frameCount;
             bank.skill1.PushState(TakeHeld(0));
             bank.skill2.PushState(TakeHeld(1));
             bank.skill3.PushState(TakeHeld(2));

@@ -11,6 +11,7 @@
 //                                                degrees around up, pitch in degrees up from the horizontal;
 //                                                W/A/S/D move relative to the yaw. A new body starts aiming
 //                                                where it faces. GetPlayerAim gives it back.
+//   Scenes.AnimationState(animator, layer)        the name of the state an animator's layer plays (or null)
 //   Scenes.EnsureTeamManager()                   the run's TeamManager (team experience and levels)
 using RoR2;
 using UnityEngine;
@@ -64,6 +65,8 @@ namespace StandIn
             PlayerCharacterMasterController player = PlayerCharacterMasterController.instances[playerIndex];
             return new Vector2(player.aimYaw, player.aimPitch);
         }
+
+        public static string AnimationState(Animator animator, int layer) => animator.CurrentStateName(layer);
 
         public static TeamManager EnsureTeamManager()
         {

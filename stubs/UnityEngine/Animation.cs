@@ -149,6 +149,7 @@ namespace UnityEngine
             return new AnimatorStateInfo(l.state, LayerName(layerIndex < 0 ? 0 : layerIndex), l.time / GetStateLength(l.state), GetStateLength(l.state));
         }
 
+        internal string CurrentStateName(int layerIndex) => GetLayer(layerIndex).state;
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) => new AnimatorTransitionInfo(GetLayer(layerIndex).nextState != null);
 
         public void SetFloat(string name, float value) => m_floats[name] = value;

@@ -65,8 +65,10 @@ public static partial class AkSoundEngine
 
     public static uint PostEvent(uint in_eventID, GameObject in_gameObjectID) => Post(in_eventID, null, in_gameObjectID);
 
+    // No event has the id 0: nothing plays
     private static uint Post(uint eventId, string eventName, GameObject gameObject)
     {
+        if (eventId == 0) return AK_INVALID_PLAYING_ID;
         var posted = new PostedEvent { playingId = s_nextPlayingId++, eventId = eventId, eventName = eventName, gameObject = gameObject, time = Time.time };
         Posted.Add(posted);
         return posted.playingId;

@@ -47,7 +47,8 @@ namespace NS_ZenbeVex
                 m_isFlightBlocked = false;
             }
 
-            bool isHoldingJumpInAir = GetInputBank().jump.down && !GetCharacterMotor().isGrounded;
+            // Held on from the press that jumped, or pressed again in the air
+            bool isHoldingJumpInAir = GetInputBank().jump.down && !GetInputBank().jump.justPressed && !GetCharacterMotor().isGrounded;
 
             if (isHoldingJumpInAir && !m_isFlightBlocked && m_kiHandler.GetCurrentKi() > 0.0f && IsInMainState())
             {
