@@ -44,9 +44,9 @@ namespace Example
         }
 
         public static readonly string Help =
-            "Input lines: a KeyCode name taps it | hold <KeyCode> <seconds> | wait <seconds> | lobby | select <survivor> | " +
-            "tab <index> | click <button> | skin <index> | ready | start | spawn | hurt <damage> | aim <yaw> <pitch> | " +
-            "pause | resume | stage | invade | outro | player2 <survivor> | p2 <input line for player 2> | help";
+            "Input lines: a KeyCode name taps it | hold <KeyCode>[+<KeyCode>...] <seconds> | wait <seconds> | lobby | select <survivor> | " +
+            "tab <index> | click <button> | skin <index> | ready | start | spawn | hurt <damage> | give <item or equipment> [count] | ammo | aim <yaw> <pitch> | " +
+            "revive | pause | resume | stage | invade | outro | player2 <survivor> | p2 <input line for player 2> | help";
 
         // Runs one input line, then reports the screen and the state it changed
         public List<string> Do(string line)
@@ -66,10 +66,16 @@ namespace Example
             {
                 case "wait": Host.Run(Seconds(words, 1)); return null;
                 case "hold":
-                    if (!Enum.TryParse(arg, true, out KeyCode held)) return "unknown key: " + arg;
-                    Input.SetKey(held, true, player);
+                    // one key, or keys held together: hold Space+W 2
+                    var held = new List<KeyCode>();
+                    foreach (string name in (arg ?? "").Split('+'))
+                    {
+                        if (!Enum.TryParse(name, true, out KeyCode key)) return "unknown key: " + name;
+                        held.Add(key);
+                    }
+                    foreach (KeyCode key in held) Input.SetKey(key, true, player);
                     Host.Run(Seconds(words, 2));
-                    Input.SetKey(held, false, player);
+                    foreach (KeyCode key in held) Input.SetKey(key, false, player);
                     Host.Frame();
                     return null;
                 case "lobby": Scenes.LoadCharacterSelect(); break;
@@ -87,6 +93,21 @@ namespace Example
                 case "hurt":
                     if (PlayerBody(player) == null) return "no player body";
                     Scenes.HurtBody(PlayerBody(player), float.Parse(arg, CultureInfo.InvariantCulture), Enemies().FirstOrDefault()?.gameObject);
+                    break;
+                case "give":
+                    if (PlayerBody(player) == null) return "no player body";
+                    return Give(PlayerBody(player).inventory, arg, words.Length > 2 ? int.Parse(words[2]) : 1) ? Settle() : "no item or equipment " + arg;
+                case "ammo":
+                    // an ammo pack picked up: the pickup gives it to the body's skills
+                    if (PlayerBody(player) == null) return "no player body";
+                    PlayerBody(player).skillLocator.ApplyAmmoPack();
+                    break;
+                case "revive":
+                    // a mid-stage revive (as Dio's Best Friend gives): a new body where the player was
+                    CharacterMaster master = LocalUserManager.readOnlyLocalUsersList.ElementAtOrDefault(player)?.cachedMaster;
+                    if (master == null) return "no player";
+                    var revive = new CharacterMaster.RespawnArgs { footPosition = PlayerBody(player) != null ? PlayerBody(player).footPosition : Vector3.zero, wasRevivedMidStage = true };
+                    master.Respawn(ref revive);
                     break;
                 case "aim": Scenes.SetPlayerAim(float.Parse(arg, CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), player); break;
                 case "pause": Scenes.Pause(true); break;
@@ -110,6 +131,21 @@ namespace Example
                     break;
             }
             return Settle();
+        }
+
+        // The game's give_item / give_equip: an item (count times) or the equipment, found by its name
+        private static bool Give(Inventory inventory, string name, int count)
+        {
+            ItemDef item = ItemCatalog.allItems.Select(ItemCatalog.GetItemDef).FirstOrDefault(d => string.Equals(d.name, name, StringComparison.OrdinalIgnoreCase));
+            if (item != null)
+            {
+                inventory.GiveItem(item, count);
+                return true;
+            }
+            EquipmentDef equipment = EquipmentCatalog.allEquipment.Select(EquipmentCatalog.GetEquipmentDef).FirstOrDefault(d => string.Equals(d.name, name, StringComparison.OrdinalIgnoreCase));
+            if (equipment == null) return false;
+            inventory.SetEquipmentIndex(equipment.equipmentIndex);
+            return true;
         }
 
         // A few frames for what the line started to show (the game reacts at its next frames)
@@ -177,6 +213,9 @@ namespace Example
             state["show in-game UI"] = MainPlugin.ShowInGameUI.ToString();
             state["roster"] = string.Join(", ", Enumerable.Range(0, TransformationBank.GetChosenRuntimeTransformationIndexesCount())
                 .Select(i => TransformationBank.GetLoadedTransformation(TransformationBank.GetChosenRuntimeTransformationIndex(i)).GetAbbreviation()));
+            // The HUD's duo skill widget: its "Main" part is an icon without text
+            List<GameObject> duoWidgets = Engine.AllGameObjects().Where(go => go.name.StartsWith("DuoSkillUIGO_") && go.activeInHierarchy).ToList();
+            if (duoWidgets.Count > 0) state["duo widget"] = duoWidgets.Any(w => w.transform.Find("Main").gameObject.activeSelf) ? "shown" : "hidden";
 
             for (int player = 0; player < 2; player++)
             {

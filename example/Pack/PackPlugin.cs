@@ -1,5 +1,5 @@
 // The character pack as the BepInEx plug-in it is in the game: it depends on ZenbeVex and registers its two
-// survivors, Zenbe and Vex, and their duo skill.
+// survivors, Zenbe and Vex, their duo skill and its other content (PackContent).
 using BepInEx;
 using NS_ZenbeVex;
 
@@ -23,6 +23,7 @@ namespace Example.Pack
 
             DuoSkillManager.AddDuoSkillRegistration<ZenbeDuoKamehameha>(DuoSkillName, Zenbe.CharacterName, typeof(ZenbeDuoKamehameha));
             DuoSkillManager.AddDuoSkillRegistration<VexDuoGalickGun>(DuoSkillName, Vex.CharacterName, typeof(VexDuoGalickGun));
+            PackContent.Register(Zenbe, Vex);
         }
     }
 }

@@ -104,6 +104,21 @@ namespace Example.Pack
         }
     }
 
+    // The pack's transformation handler: a lethal hit, once Ultra Instinct is unlocked, plays its cutscene instead
+    public class SaiyanTransformationHandler : TransformationHandler
+    {
+        protected override bool TryDoCutsceneUltraInstinctTransformation()
+        {
+            MainTransformationState ultraInstinct = GetRuntimeUltraInstinctTransformation();
+            if (ultraInstinct == null || !ultraInstinct.RuntimeValues.IsAvailable || GetCurrentTransformationState(ETransformationType.MAIN) == ultraInstinct || !CanDoGenericTransformationCutscene())
+            {
+                return false;
+            }
+            DoCutsceneGenericTransformation(GetRuntimeUltraInstinctTransformationIndex(), m_genericTransformationCutsceneTime, m_genericTransformationCutsceneTransformationTime);
+            return true;
+        }
+    }
+
     // The pack's unique skill per form: only Super Saiyan has one
     public class SaiyanTransformationData : CharacterTransformationData
     {

@@ -70,7 +70,7 @@ namespace Example.Pack
         {
             base.RegisterComponents(mainBody, displayBody, cmd);
 
-            mainBody.AddComponent<TransformationHandler>().m_kaiokenEnabled = true;
+            mainBody.AddComponent<SaiyanTransformationHandler>().m_kaiokenEnabled = true;
             mainBody.AddComponent<DuoSkillHandler>();
             mainBody.AddComponent<SaiyanTransformationData>();
             displayBody.AddComponent<SaiyanTransformationData>();
@@ -88,6 +88,16 @@ namespace Example.Pack
 
             SkillFamily uniqueFamily = characterPrefab.GetComponent<CharacterModSkillsHandler>().ultimate.skillFamily;
             Register_Skill<SaiyanSuperBeam>(uniqueFamily, typeof(SaiyanSuperBeam), name + "SuperBeam", "A Super Saiyan's beam.", null, true, 30f, 0f, 1, 8f);
+        }
+
+        // One definition per Skin_N of the model (SaiyanModel.SkinCount)
+        protected override CharacterSkinCatalog.CharacterSkinDefinition[] GetSkinDefinitions()
+        {
+            return new[]
+            {
+                new CharacterSkinCatalog.CharacterSkinDefinition("Default", new Color(1f, 0.5f, 0f)),
+                new CharacterSkinCatalog.CharacterSkinDefinition("Training Gi", new Color(0.2f, 0.3f, 0.9f)),
+            };
         }
 
         protected override void RegisterStats(CharacterBody characterBody)
@@ -114,6 +124,7 @@ namespace Example.Pack
 
         protected override void SetupProjectiles()
         {
+            PackContent.CreateKiBlast(m_cachedCharacterName + "KiBlast", m_cachedCharacterName == "Vex");
         }
 
         protected override void CallSpawnCharacterMenuDisplay()

@@ -109,7 +109,7 @@ namespace NS_ZenbeVex
 
 			}
 
-			characterPrefab.GetComponent<ModelLocator>().modelTransform.GetComponent<CharacterModel>().itemDisplayRuleSet = itemDisplayRuleSetToUse;
+			characterPrefab.GetComponent<ModelLocator>().modelBaseTransform.GetComponentInChildren<CharacterModel>().itemDisplayRuleSet = itemDisplayRuleSetToUse;
 		}
 	}
 }

@@ -56,7 +56,8 @@ namespace NS_ZenbeVex
             m_expBar.fillAmount = currentState.RuntimeValues.GetExpRatio();
 
             MainTransformationState nextState = m_parent.GetCurrentNextMainTransformation();
-            if (nextState == null)
+            //A hidden form (Ultra Instinct before its first use) can't be cycled into, so it isn't shown as the next one
+            if (nextState == null || !m_parent.CanUltraInstinctTransformation(nextState))
             {
                 m_nextTransformationText.text = "Max Transformation Reached";
                 m_nextTransformationIcon.sprite = BaseAssets.Transformation_MaxReached;

@@ -4,7 +4,8 @@
 // The game's own content is taken, the first time any catalog is used, from the prefabs that
 // LegacyResourcesAPI gives for the paths the mod knows: the Commando, Acrid and Mercenary bodies, the
 // Commando player and monster masters, the Lemurian, Golem and Titan spawn cards' masters and bodies,
-// the one vanilla survivor (Commando, with a display made from its model) and RoR2Content's items.
+// the one vanilla survivor (Commando, with a display made from its model), the effects the stand-in
+// spawns (feather, landing impact, teleport) and RoR2Content's items.
 // Prefabs that LegacyResourcesAPI doesn't give are left out. InitCatalogs (StandIn.Scenes.LoadContent)
 // is the point where the game has loaded its content: R2API refuses additions after it, as R2API does
 // once the catalogs are built.
@@ -98,12 +99,18 @@ namespace RoR2.ContentManagement
             "spawncards/characterspawncards/cscLemurian", "spawncards/characterspawncards/cscGolem",
             "spawncards/characterspawncards/titan/cscTitanGolemPlains",
         };
+        // The game's effects that the stand-in spawns; the EffectCatalog lists them by prefab name
+        private static readonly string[] s_gameEffectPaths =
+        {
+            "Prefabs/Effects/FeatherEffect", "Prefabs/Effects/ImpactEffects/CharacterLandImpact", "Prefabs/Effects/TeleportOutBoom",
+        };
         // RoR2Content's items present in the stand-in: field name, tier, English name
         private static readonly (string field, ItemTier tier, string displayName)[] s_gameItems =
         {
             ("InvadingDoppelganger", ItemTier.NoTier, "Invading Doppelganger"),
             ("JumpBoost", ItemTier.Tier2, "Wax Quail"),
             ("ShieldOnly", ItemTier.Lunar, "Transcendence"),
+            ("LunarBadLuck", ItemTier.Lunar, "Purity"),
         };
 
         internal static void EnsureGameContent()
@@ -116,6 +123,7 @@ namespace RoR2.ContentManagement
                 foreach (string path in s_gameMasterPaths) AddGameMaster(LegacyResourcesAPI.Load<GameObject>(path));
                 foreach (string path in s_gameSpawnCardPaths) AddGameMaster(LegacyResourcesAPI.Load<CharacterSpawnCard>(path)?.prefab);
                 AddCommandoSurvivor(LegacyResourcesAPI.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody"));
+                foreach (string path in s_gameEffectPaths) EffectCatalog.Add(new EffectDef(LegacyResourcesAPI.Load<GameObject>(path)));
                 AddGameItems();
             }
             finally

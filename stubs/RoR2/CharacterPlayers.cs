@@ -1,6 +1,7 @@
 // Stand-in for RoR2's players and teams. A NetworkUser is a player's network object (a local player's is
 // added with NetworkServer.AddPlayerForConnection, see StandIn.Scenes.AddLocalPlayer); LocalUserManager
-// lists the local users, whose cachedBody is the body of their master. PlayerCharacterMasterController
+// lists the local users, whose cachedBody is the body of their master, and points Input at the keyboard of
+// the local player controlling the body or master whose component runs. PlayerCharacterMasterController
 // (on a player's master) feeds its body's InputBankTest from the keyboard with RoR2's default bindings:
 // W/A/S/D move relative to the aim's yaw, Mouse0/Mouse1/LeftShift/R are skills 1-4, Space jumps,
 // LeftControl sprints. Buttons are pushed once per fixed step (a key pressed and released between two
@@ -50,7 +51,23 @@ namespace RoR2
     {
         private static readonly List<LocalUser> s_users = new List<LocalUser>();
 
-        static LocalUserManager() => Engine.OnReset += s_users.Clear;
+        static LocalUserManager()
+        {
+            Engine.OnReset += s_users.Clear;
+            Engine.InputOwner = InputOwnerOf;
+        }
+
+        // The local player whose keyboard a component reads: the one controlling its body's or its own master
+        private static int InputOwnerOf(Component component)
+        {
+            if (s_users.Count < 2) return 0;
+            CharacterBody body = component.GetComponentInParent<CharacterBody>();
+            CharacterMaster master = body ? body.master : component.GetComponentInParent<CharacterMaster>();
+            PlayerCharacterMasterController player = master ? master.GetComponent<PlayerCharacterMasterController>() : null;
+            NetworkUser user = player ? player.networkUser : component.GetComponentInParent<NetworkUser>();
+            int index = user ? s_users.FindIndex(u => u.currentNetworkUser == user) : -1;
+            return index < 0 ? 0 : index;
+        }
 
         public static ReadOnlyCollection<LocalUser> readOnlyLocalUsersList => s_users.AsReadOnly();
 

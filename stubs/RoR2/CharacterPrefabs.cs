@@ -7,10 +7,10 @@
 //     InputBankTest, SkillLocator with its GenericSkills (skill families are not part of the stand-in's
 //     vanilla bodies: their slots hold none), EntityStateMachine "Body" (GenericCharacterMain),
 //     CharacterDeathBehavior (GenericCharacterDeath), CameraTargetParams, ModelLocator, SfxLocator;
-//     survivors also InteractionDriver and Interactor, monsters DeathRewards. Children: ModelBase (the
-//     model "mdl<Name>": Animator with layers "Body" and "Gesture, Override", CharacterModel, HurtBoxGroup,
-//     AimAnimator, FootstepHandler, a "MainHurtbox" capsule child and the bones Hips/Chest/LeftHand/
-//     RightHand), CameraPivot, AimOrigin.
+//     survivors also InteractionDriver, Interactor and EquipmentSlot, monsters DeathRewards. Children:
+//     ModelBase (the model "mdl<Name>": Animator with layers "Body" and "Gesture, Override", CharacterModel,
+//     HurtBoxGroup, AimAnimator, FootstepHandler, a "MainHurtbox" capsule child and the bones Hips/Chest/
+//     LeftHand/RightHand), CameraPivot, AimOrigin.
 //   Prefabs/CharacterMasters/CommandoMaster: the players' master (PlayerCharacterMasterController, team
 //     Player); CommandoMonsterMaster and LemurianMaster: AI masters (BaseAI and AISkillDrivers, team Monster).
 //   spawncards/characterspawncards/cscLemurian: the Lemurian's CharacterSpawnCard.
@@ -105,6 +105,7 @@ namespace RoR2
             sfx.fallDamageSound = "Play_char_land_fall_damage";
             root.AddComponent<InteractionDriver>();
             root.AddComponent<Interactor>().maxInteractionDistance = 3f;
+            root.AddComponent<EquipmentSlot>();
             return root;
         }
 

@@ -415,6 +415,7 @@ namespace RoR2
         {
             public static ItemDef InvadingDoppelganger;
             public static ItemDef JumpBoost;
+            public static ItemDef LunarBadLuck;
             public static ItemDef ShieldOnly;
         }
     }

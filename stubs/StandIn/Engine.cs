@@ -92,7 +92,10 @@ namespace StandIn
             {
                 foreach (Transform child in go.transform.m_children.ToArray()) DestroyNow(child.gameObject);
                 bool active = go.activeInHierarchy;
-                foreach (Component c in go.m_components.ToArray()) DestroyComponent(c, active);
+                // Its components stay reachable from each other until all their OnDisable/OnDestroy have run
+                Component[] components = go.m_components.ToArray();
+                foreach (Component c in components) SendDestroyMessages(c, active);
+                foreach (Component c in components) DestroyComponent(c, active);
                 if (go.transform.m_parent != null) go.transform.m_parent.m_children.Remove(go.transform);
                 else RemoveRoot(go);
                 go.m_destroyed = true;
@@ -105,14 +108,17 @@ namespace StandIn
             else obj.m_destroyed = true;
         }
 
+        private static void SendDestroyMessages(Component c, bool active)
+        {
+            if (c.m_destroyed || !s_awake.Remove(c)) return;
+            if (active && c is Behaviour b && b.m_enabled) Call(c, "OnDisable");
+            Call(c, "OnDestroy");
+        }
+
         private static void DestroyComponent(Component c, bool active)
         {
             if (c.m_destroyed) return;
-            if (s_awake.Contains(c))
-            {
-                if (active && c is Behaviour b && b.m_enabled) Call(c, "OnDisable");
-                Call(c, "OnDestroy");
-            }
+            SendDestroyMessages(c, active);
             c.m_destroyed = true;
             s_awake.Remove(c);
             s_started.Remove(c);
@@ -244,7 +250,7 @@ namespace StandIn
             foreach (GameObject root in s_roots.ToArray()) DestroyNow(root);
             s_roots.Clear(); s_awake.Clear(); s_started.Clear(); s_destroyQueue.Clear(); Errors.Clear();
             s_assetRoot = null; s_fixedAccumulator = 0f;
-            Time.Reset(); Input.Reset(); GUI.BeginFrame(); Debug.Logged.Clear();
+            Time.Reset(); Input.Reset(); GUI.BeginFrame(); Debug.Logged.Clear(); UnityEngine.Random.InitState(0);
             OnReset?.Invoke();
         }
     }

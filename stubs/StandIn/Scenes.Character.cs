@@ -1,9 +1,11 @@
 // The character part of the stand-in's "scene loading" (what the game does to put players in a stage):
 //   Scenes.AddLocalPlayer(userName)              a local player joining: its NetworkUser object added with
-//                                                AddPlayerForConnection on a new connection, and its LocalUser
+//                                                AddPlayerForConnection on a new connection, and its LocalUser;
+//                                                the user stays across scene loads
 //   Scenes.SpawnPlayerMaster(user, bodyPrefab)   the player's master, from Prefabs/CharacterMasters/
 //                                                CommandoMaster, with the chosen survivor's body prefab, linked
-//                                                to the user and spawned on the network (no body yet)
+//                                                to the user and spawned on the network (no body yet); it
+//                                                stays across stages, as the run's players' masters do
 //   Scenes.SpawnPlayerBody(master, foot, yaw)    the master's body standing at a foot position, facing yaw
 //                                                degrees, through CharacterMaster.Respawn (as a stage does)
 //   Scenes.SpawnPlayer(user, bodyPrefab, foot)   both of the above
@@ -28,6 +30,7 @@ namespace StandIn
             NetworkUser user = go.AddComponent<NetworkUser>();
             user.userName = userName;
             NetworkServer.AddPlayerForConnection(new NetworkConnection(), go, 0);
+            DontDestroyOnLoad(go);
             LocalUserManager.AddUser(user);
             return user;
         }
@@ -41,6 +44,7 @@ namespace StandIn
             master.teamIndex = TeamIndex.Player;
             masterObject.GetComponent<PlayerCharacterMasterController>().LinkToNetworkUser(user);
             NetworkServer.Spawn(masterObject);
+            DontDestroyOnLoad(masterObject);
             return master;
         }
 

@@ -17,6 +17,9 @@ namespace NS_ZenbeVex
         // The duo skill the leader of this duo is playing, for the follower to join
         private string m_deferredDuoSkillName = null;
 
+        // The partner whose request this character accepted: it joins once that partner plays its duo skill
+        private DuoSkillHandler m_acceptedPartner = null;
+
         public static void OnStageStarted_Hook()
         {
             foreach (DuoSkillHandler duoSkillHandler in s_instances)
@@ -94,13 +97,16 @@ namespace NS_ZenbeVex
 
         private DuoSkillHandler FindRequestingPartner()
         {
-            return GetPotentialPartners().FirstOrDefault(other => other.GetEntityStateMachine().state is DuoRequestSkill request && request.m_otherDuoSkillHandlers.Contains(this));
+            // A remote copy's request state doesn't carry the partners it asked
+            return GetPotentialPartners().FirstOrDefault(other => other.GetEntityStateMachine().state is DuoRequestSkill request &&
+                (request.m_otherDuoSkillHandlers == null || request.m_otherDuoSkillHandlers.Contains(this)));
         }
 
         public void AttemptDuoSkill()
         {
             if (CanAcceptDuoSkill())
             {
+                m_acceptedPartner = FindRequestingPartner();
                 GetNetworkHandler().SetDuoSkillAcceptedNetworked(true);
                 return;
             }
@@ -157,15 +163,12 @@ namespace NS_ZenbeVex
                 m_deferredDuoSkillName = null;
             }
 
-            // The follower joins once its leader plays the duo skill it accepted
-            if (m_duoSkillAccepted && !(GetEntityStateMachine().state is BaseDuoSkill))
+            // The follower joins once its leader plays the duo skill it accepted (the name it sent over the network)
+            if (m_duoSkillAccepted && m_acceptedPartner != null && m_acceptedPartner.m_deferredDuoSkillName != null && !(GetEntityStateMachine().state is BaseDuoSkill))
             {
-                DuoSkillHandler leader = s_instances.FirstOrDefault(other => other != this && other.m_deferredDuoSkillName != null &&
-                    other.GetEntityStateMachine().state is BaseDuoSkill leaderState && leaderState.m_selectedOtherDuoSkillHandler == this);
-                if (leader != null)
-                {
-                    ActivateDuoSkill(false, leader);
-                }
+                DuoSkillHandler leader = m_acceptedPartner;
+                m_acceptedPartner = null;
+                ActivateDuoSkill(false, leader);
             }
         }
     }

@@ -1,4 +1,3 @@
-using R2API.Utils;
 using RoR2;
 
 namespace NS_ZenbeVex
@@ -30,9 +29,9 @@ namespace NS_ZenbeVex
             float bonusKi = 0.0f;
             foreach (GenericSkill genericSkill in kiHandler.GetComponents<GenericSkill>())
             {
-                if (genericSkill.skillDef != null && genericSkill.GetFieldValue<int>("maxStock")/*TODO*/ > genericSkill.skillDef.baseMaxStock)
+                if (genericSkill.skillDef != null && genericSkill.maxStock > genericSkill.skillDef.baseMaxStock)
                 {
-                    bonusKi += (genericSkill.GetFieldValue<int>("maxStock")/*TODO*/ - genericSkill.skillDef.baseMaxStock) * BonusKiPerExtraSkillStock;
+                    bonusKi += (genericSkill.maxStock - genericSkill.skillDef.baseMaxStock) * BonusKiPerExtraSkillStock;
                 }
             }
 
@@ -46,7 +45,7 @@ namespace NS_ZenbeVex
                 return 0.0f;
             }
 
-            return 0 /*TODO LunarBadLuck*/ * KiRegenPerPurity;
+            return characterBody.inventory.GetItemCount(RoR2Content.Items.LunarBadLuck) * KiRegenPerPurity;
         }
     }
 }
