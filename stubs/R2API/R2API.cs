@@ -158,7 +158,6 @@ namespace R2API
             return clone;
         }
 
-        public static bool IsPrefabRegistered(GameObject prefab) => s_networkedPrefabs.Contains(prefab);
 
         // The game registering its network prefabs: each must have a NetworkIdentity by then
         internal static void RegisterNetworkPrefabs()

@@ -40,7 +40,6 @@ namespace RoR2.ContentManagement
         public static SurvivorDef[] survivorDefs { get { EnsureGameContent(); return s_survivorDefs.ToArray(); } }
         public static GameObject[] masterPrefabs { get { EnsureGameContent(); return s_masterPrefabs.ToArray(); } }
         public static GameObject[] projectilePrefabs { get { EnsureGameContent(); return s_projectilePrefabs.ToArray(); } }
-        public static Type[] entityStateTypes { get { EnsureGameContent(); return s_entityStateTypes.ToArray(); } }
 
         internal static void InitCatalogs()
         {

@@ -12,8 +12,6 @@ namespace RoR2.Skills
         private static readonly List<SkillFamily> s_skillFamilies = new List<SkillFamily>();
         static SkillCatalog() { Engine.OnReset += () => { s_skillDefs.Clear(); s_skillFamilies.Clear(); }; }
 
-        public static IEnumerable<SkillDef> allSkillDefs { get { ContentManager.EnsureGameContent(); return s_skillDefs.ToArray(); } }
-        public static IEnumerable<SkillFamily> allSkillFamilies { get { ContentManager.EnsureGameContent(); return s_skillFamilies.ToArray(); } }
 
         internal static bool AddSkillDef(SkillDef skillDef)
         {

@@ -515,7 +515,6 @@ namespace RoR2
             public bool down;
             public bool wasDown;
             public bool justPressed => down && !wasDown;
-            public bool justReleased => !down && wasDown;
             public void PushState(bool newState) { wasDown = down; down = newState; }
         }
     }
@@ -678,7 +677,6 @@ namespace RoR2
         {
             internal readonly int id;
             internal CameraParamsOverrideHandle(int id) { this.id = id; }
-            public bool isValid => id != 0;
         }
 
         public partial struct CameraParamsOverrideRequest

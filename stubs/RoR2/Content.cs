@@ -349,7 +349,6 @@ namespace RoR2
             Engine.OnReset += () => { entries = new EffectDef[0]; nameToEffectIndex = new Dictionary<string, EffectIndex>(); };
         }
 
-        public static int effectCount => entries.Length;
 
         internal static bool Contains(GameObject prefab) => entries.Any(e => e.prefab == prefab);
 

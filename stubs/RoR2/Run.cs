@@ -12,8 +12,8 @@
 //   the music's combat intensity in a job (the number of living monsters, scaled to 0..1).
 // - CameraRigController: a local player's camera rig; it follows the player's body and makes the HUD
 //   (Scenes.CreateHud) once there is a body to show, as the game's rig does.
-// - Chat keeps the broadcast messages' text; Console runs the commands the mod submits (next_stage,
-//   kill_all; connect is refused: the stand-in is a host only) and keeps them.
+// - Chat: the chat box isn't shown; Console runs the commands the mod submits (next_stage, kill_all;
+//   connect is refused: the stand-in is a host only).
 // - Xoroshiro128Plus is the game's random generator (xoroshiro128+ seeded by SplitMix64).
 using System;
 using System.Collections.Generic;
@@ -333,23 +333,14 @@ namespace RoR2
 
     public static partial class Chat
     {
-        private static readonly List<string> s_log = new List<string>();
-        static Chat() { Engine.OnReset += () => s_log.Clear(); }
+        // The chat box isn't shown here: a message sent to all goes nowhere
+        public static void SendBroadcastChat(Chat.ChatMessageBase message) { }
 
-        public static ReadOnlyCollection<string> readOnlyLog => s_log.AsReadOnly();
-
-        public static void SendBroadcastChat(Chat.ChatMessageBase message) => s_log.Add(message.ConstructChatString());
-
-        public abstract partial class ChatMessageBase
-        {
-            public abstract string ConstructChatString();
-        }
+        public abstract partial class ChatMessageBase { }
 
         public partial class SimpleChatMessage : global::RoR2.Chat.ChatMessageBase
         {
-            public SimpleChatMessage() { }
             public string baseToken;
-            public override string ConstructChatString() => Language.GetString(baseToken);
         }
     }
 
@@ -358,15 +349,12 @@ namespace RoR2
         private static Console s_instance;
         static Console() { Engine.OnReset += () => s_instance = null; }
 
-        public readonly List<string> submittedCmds = new List<string>();
-
         public static Console instance => s_instance;
 
         private void Awake() => s_instance = this;
 
         public void SubmitCmd(NetworkUser sender, string cmd, bool recordSubmit = false)
         {
-            submittedCmds.Add(cmd);
             string[] args = cmd.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             switch (args.Length > 0 ? args[0] : "")
             {

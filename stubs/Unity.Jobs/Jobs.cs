@@ -17,7 +17,6 @@ namespace Unity.Jobs
         // The stand-in's scheduling of a job (e.g. by MusicController)
         internal static JobHandle Schedule(Action work) => new JobHandle { m_job = new Job { work = work } };
 
-        public bool IsCompleted => m_job == null || m_job.done;
 
         public void Complete()
         {

@@ -9,11 +9,7 @@ namespace UnityEngine.Networking
     [AttributeUsage(AttributeTargets.Method)] public class CommandAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class ClientRpcAttribute : Attribute { }
 
-    public class NetworkConnection
-    {
-        private static int s_nextId;
-        public readonly int connectionId = s_nextId++;
-    }
+    public class NetworkConnection { }
 
     public class NetworkReader { }
     public class NetworkWriter { }

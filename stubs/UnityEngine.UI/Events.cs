@@ -13,7 +13,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> m_calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_calls.Add(call);
-        public void RemoveAllListeners() => m_calls.Clear();
         public void Invoke() { foreach (UnityAction call in m_calls.ToArray()) call(); }
     }
 

@@ -155,7 +155,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => m_floats[name] = value;
         public float GetFloat(string name) => m_floats.TryGetValue(name, out float value) ? value : 0f;
         public void SetBool(string name, bool value) => m_bools[name] = value;
-        public bool GetBool(string name) => m_bools.TryGetValue(name, out bool value) && value;
 
         public Transform GetBoneTransform(HumanBodyBones humanBoneId) => FindDescendant(transform, humanBoneId.ToString());
 

@@ -2,8 +2,8 @@
 // cameras are plain named data the mod reads and writes. A Renderer's `materials` works as Unity's does:
 // reading it gives the renderer its own instances of its shared materials (so a colour written to
 // `materials[0]` changes that renderer only); SetMaterials (RoR2's extension) sets the shared materials.
-// A ParticleSystem plays from its Awake until stopped; its `main` and `shape` modules are structs that
-// read and write through to their system, as Unity's do.
+// A ParticleSystem's `main` and `shape` modules are structs that read and write through to their system,
+// as Unity's do.
 namespace UnityEngine
 {
     public partial class Camera : global::UnityEngine.Behaviour
@@ -37,12 +37,6 @@ namespace UnityEngine
         {
             get => (Material[])m_materials.Clone();
             set => m_materials = value == null ? new Material[0] : (Material[])value.Clone();
-        }
-
-        public Material sharedMaterial
-        {
-            get => m_materials.Length > 0 ? m_materials[0] : null;
-            set { if (m_materials.Length == 0) m_materials = new Material[1]; m_materials[0] = value; }
         }
 
         public Material[] materials
@@ -106,17 +100,12 @@ namespace UnityEngine
         [SerializeField] private MinMaxCurve m_startSpeed = 5f;
         [SerializeField] private MinMaxGradient m_startColor = Color.white;
         [SerializeField] private Vector3 m_shapePosition;
-        private bool m_isPlaying;
 
         public MainModule main => new MainModule(this);
         public ShapeModule shape => new ShapeModule(this);
-        public bool isPlaying => m_isPlaying;
 
-        // Unity's default playOnAwake
-        private void Awake() => m_isPlaying = true;
-
-        public void Play() => m_isPlaying = true;
-        public void Stop() => m_isPlaying = false;
+        // Nothing is drawn, so a stopped system shows no change
+        public void Stop() { }
 
         public partial struct MainModule
         {

@@ -185,7 +185,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => m_invokes.Add(new Engine.Invocation(methodName, Time.time + time, repeatRate));
         public void CancelInvoke() => m_invokes.Clear();
         public void CancelInvoke(string methodName) => m_invokes.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking(string methodName) => m_invokes.Any(i => i.method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -194,8 +193,6 @@ namespace UnityEngine
             coroutine.Step();
             return coroutine;
         }
-        public void StopCoroutine(Coroutine routine) => m_coroutines.Remove(routine);
-        public void StopAllCoroutines() => m_coroutines.Clear();
     }
 
     public class ScriptableObject : Object
@@ -218,8 +215,6 @@ namespace UnityEngine
         internal readonly float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
-    public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
 
     // A coroutine steps its enumerator once per frame, or after the time that a WaitForSeconds names
     public sealed class Coroutine : YieldInstruction

@@ -10,7 +10,6 @@ namespace UnityEngine
         private static float s_frameDelta;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime => time;
         public static float unscaledDeltaTime => s_frameDelta;
         public static float fixedTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;

@@ -80,8 +80,6 @@ public static partial class AkSoundEngine
             if (posted.playingId == in_playingID && !posted.stopped) { posted.stopped = true; posted.stopTime = Time.time; }
     }
 
-    // The events posted with this id (by id or by a name that hashes to it)
-    public static List<PostedEvent> PostedWithId(uint eventId) => Posted.FindAll(p => p.eventId == eventId);
 
     // Loads a bank from its bytes: a Wwise bank starts with a BKHD chunk ("BKHD", size, version, bank id)
     internal static uint LoadBankMemoryCopy(byte[] bank)

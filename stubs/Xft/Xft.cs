@@ -1,6 +1,5 @@
 // Stand-in for the Xffect particle library used by RoR2's effects: plain data with no rendering.
-// An XffectComponent plays once Active() is called; an EffectLayer carries the colour and scale the
-// mod writes.
+// An XffectComponent carries the scale and an EffectLayer the colour and scale the mod writes.
 using UnityEngine;
 
 namespace Xft
@@ -14,10 +13,8 @@ namespace Xft
     public partial class XffectComponent : global::UnityEngine.MonoBehaviour
     {
         public float Scale = 1f;
-        private bool m_isActive;
 
-        public bool IsActive => m_isActive;
-
-        public void Active() => m_isActive = true;
+        // Nothing is drawn: starting the effect shows no change
+        public void Active() { }
     }
 }
