@@ -1452,7 +1452,7 @@ namespace NS_ZenbeVex
             RuntimeHierarchyViewer.DrawRuntimeHierarchy();
 
             // Pop-Ups
-            if (s_popUpTextHandler != null)
+            if (s_popUpTextHandler != null && ShowInGameUI)
             {
                 s_popUpTextHandler.DrawGUI();
             }

@@ -189,12 +189,17 @@ namespace ZenbeVex.Tests
         public void PausingHidesTheInGameUIAndResumingShowsIt()
         {
             StartRun();
+            Do("F1");
 
-            Do("pause");
+            List<string> paused = Do("pause");
             Assert.False(MainPlugin.ShowInGameUI);
+            Assert.Contains("  [ui] KiText: 100 / 100 (gone)", paused);
+            Assert.Contains("  [screen] Tutorials Disabled (gone)", paused);
 
-            Do("resume");
+            List<string> resumed = Do("wait 1", "resume");
             Assert.True(MainPlugin.ShowInGameUI);
+            Assert.Contains("  [ui] KiText: 100 / 100", resumed);
+            Assert.Contains("  [screen] Tutorials Disabled", resumed);
         }
 
         [Fact]

@@ -125,6 +125,7 @@ namespace NS_ZenbeVex
             {
                 if (m_HUDUIElements.AccessElement(i) != null && m_HUDUIElements.AccessElement(i).IsInit())
                 {
+                    m_HUDUIElements.AccessElement(i).GetUIGO().SetActive(MainPlugin.ShowInGameUI);
                     m_HUDUIElements.AccessElement(i).DrawElement();
                 }
             }
