@@ -1,7 +1,8 @@
 // Stand-in for RoR2's LegacyResourcesAPI: Load<T>(path) gives the game's asset at a Resources path (not
 // case-sensitive), built on first use after each Engine reset as an inactive prefab under Engine.AssetRoot
 // and the same object afterwards (so changes made to it stay). The assets the mod and the stand-in load:
-//   Prefabs/CharacterBodies/CommandoBody, CrocoBody, MercBody: survivor bodies; LemurianBody: a monster body.
+//   Prefabs/CharacterBodies/CommandoBody, CrocoBody, MercBody: survivor bodies; LemurianBody, GolemBody,
+//     TitanGolemBody: monster bodies.
 //     A body: NetworkIdentity, CharacterBody, TeamComponent, HealthComponent, CharacterMotor with a
 //     KinematicCharacterMotor, CapsuleCollider (r 0.5, h 1.82) and kinematic Rigidbody, CharacterDirection,
 //     InputBankTest, SkillLocator with its GenericSkills (skill families are not part of the stand-in's
@@ -12,8 +13,9 @@
 //     HurtBoxGroup, AimAnimator, FootstepHandler, a "MainHurtbox" capsule child and the bones Hips/Chest/
 //     LeftHand/RightHand), CameraPivot, AimOrigin.
 //   Prefabs/CharacterMasters/CommandoMaster: the players' master (PlayerCharacterMasterController, team
-//     Player); CommandoMonsterMaster and LemurianMaster: AI masters (BaseAI and AISkillDrivers, team Monster).
-//   spawncards/characterspawncards/cscLemurian: the Lemurian's CharacterSpawnCard.
+//     Player); CommandoMonsterMaster, LemurianMaster, GolemMaster and TitanGolemMaster: AI masters (BaseAI and
+//     AISkillDrivers, team Monster).
+//   spawncards/characterspawncards/cscLemurian, cscGolem, titan/cscTitanGolemPlains: their CharacterSpawnCards.
 //   Prefabs/GenericFootstepDust, SpawnCards/HelperPrefab: blank objects; Prefabs/Effects/...: a blank effect
 //     (EffectComponent, DestroyOnTimer 2 s) named by the path's last part.
 // Any other path gives null.
@@ -55,10 +57,16 @@ namespace RoR2
                 case "prefabs/characterbodies/crocobody": return Survivor("CrocoBody", "mdlCroco", 160f, 48f, 2.5f, 15f, 3f, 20f, 1);
                 case "prefabs/characterbodies/mercbody": return Survivor("MercBody", "mdlMerc", 110f, 33f, 1f, 12f, 2.4f, 20f, 2);
                 case "prefabs/characterbodies/lemurianbody": return Monster("LemurianBody", "mdlLemurian", 80f, 24f, 0.6f, 11f, 2.2f, 0f);
+                case "prefabs/characterbodies/golembody": return Monster("GolemBody", "mdlGolem", 480f, 144f, 0.6f, 20f, 4f, 20f);
+                case "prefabs/characterbodies/titangolembody": return Monster("TitanGolemBody", "mdlTitan", 2100f, 630f, 0f, 40f, 8f, 20f);
                 case "prefabs/charactermasters/commandomaster": return PlayerMaster("CommandoMaster", "Prefabs/CharacterBodies/CommandoBody");
                 case "prefabs/charactermasters/commandomonstermaster": return AIMaster("CommandoMonsterMaster", "Prefabs/CharacterBodies/CommandoBody", 30f);
                 case "prefabs/charactermasters/lemurianmaster": return AIMaster("LemurianMaster", "Prefabs/CharacterBodies/LemurianBody", 4f);
+                case "prefabs/charactermasters/golemmaster": return AIMaster("GolemMaster", "Prefabs/CharacterBodies/GolemBody", 6f);
+                case "prefabs/charactermasters/titangolemmaster": return AIMaster("TitanGolemMaster", "Prefabs/CharacterBodies/TitanGolemBody", 10f);
                 case "spawncards/characterspawncards/csclemurian": return SpawnCard("cscLemurian", "Prefabs/CharacterMasters/LemurianMaster");
+                case "spawncards/characterspawncards/cscgolem": return SpawnCard("cscGolem", "Prefabs/CharacterMasters/GolemMaster");
+                case "spawncards/characterspawncards/titan/csctitangolemplains": return SpawnCard("cscTitanGolemPlains", "Prefabs/CharacterMasters/TitanGolemMaster");
                 case "prefabs/genericfootstepdust": return NewPrefab("GenericFootstepDust", null);
                 case "spawncards/helperprefab": return NewPrefab("HelperPrefab", null);
             }
