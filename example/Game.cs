@@ -81,7 +81,7 @@ namespace Example
                 case "lobby": Scenes.LoadCharacterSelect(); break;
                 case "select": return Scenes.SelectSurvivor(arg) ? Settle() : "no survivor " + arg;
                 case "tab": return Scenes.ChooseHeader(int.Parse(arg)) ? Settle() : "no tab " + arg;
-                case "click": return Scenes.Click(line.Substring(6).Trim()) ? Settle() : "nothing to click: " + arg;
+                case "click": return Scenes.Click(line.Substring(5).Trim()) ? Settle() : "nothing to click: " + arg;
                 case "skin": return Scenes.ChooseSkin(int.Parse(arg)) ? Settle() : "no skin " + arg;
                 case "ready": return Scenes.Click("ReadyButton") ? Settle() : "nothing to ready";
                 case "start": Scenes.StartRun(); break;
