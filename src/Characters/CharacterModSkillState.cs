@@ -63,10 +63,12 @@ namespace NS_ZenbeVex
 			m_cameraHandler = gameObject.GetComponentInChildren<CameraHandler>();
 			m_thisInstance = GetComponent<NetworkIdentity>();
 			m_thisUser = (from x in NetworkUser.readOnlyInstancesList
-						  where x.netId == m_thisInstance.netId
+						  where x.master != null && x.master == characterBody.master
 						  select x).FirstOrDefault();
 			m_handRightBone = characterDirection.modelAnimator.GetBoneTransform(HumanBodyBones.RightHand);
 			m_handLeftBone = characterDirection.modelAnimator.GetBoneTransform(HumanBodyBones.LeftHand);
+			aimAnimator = characterDirection.modelAnimator.GetComponent<AimAnimator>();
+			hasAimAnimator = aimAnimator != null;
 
 			if (base.isAuthority)
 			{
@@ -295,6 +297,7 @@ namespace NS_ZenbeVex
 						flag = false;
 					}
 					characterBody.isSprinting = flag;
+					sprintInputReceived = false;
 				}
 			}
 		}

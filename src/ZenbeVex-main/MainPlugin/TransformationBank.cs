@@ -63,7 +63,7 @@ namespace NS_ZenbeVex
             {
                 if (tState1.IsUltraInstinct())
                 {
-                    return int.MaxValue;
+                    return tState2.IsUltraInstinct() ? 0 : 1;
                 }
                 else
                 {

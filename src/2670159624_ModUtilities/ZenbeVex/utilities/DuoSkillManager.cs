@@ -61,9 +61,8 @@ public static class DuoSkillManager {
 		}
 		else {
 			MainPlugin.DebugLog("AddDuoSkillRegistration(); Duo Skill Already Exists; Updating Only... : " + _DuoSkillName);
+			UpdateDuoSkillRegistration<T>(_DuoSkillName, _CharacterName, _DuoSkillClassType);
 		}
-
-		UpdateDuoSkillRegistration<T>(_DuoSkillName, _CharacterName, _DuoSkillClassType);
 	}
 
 	private static void UpdateDuoSkillRegistration<T>(string _DuoSkillName, string _CharacterName, System.Type _DuoSkillClassType) where T : EntityState {

@@ -21,7 +21,7 @@ public class DynamicArray<T> {
 		bool result = false;
 
 
-		if (this.FindFirstElementIndex(x => x.Equals(newArrayElement)) == -1) {
+		if (this.FindFirstElementIndex(x => EqualityComparer<T>.Default.Equals(x, newArrayElement)) == -1) {
 			this.AddElement(newArrayElement);
 			result = true;
 		}

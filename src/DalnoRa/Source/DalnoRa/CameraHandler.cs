@@ -135,6 +135,7 @@ namespace NS_ZenbeVex
             }
 
             m_cameraTargetParams.RemoveParamsOverride(cameraParamsOverrideHandle, transitionTime);
+            m_labelledCameraParamsOverrideHandles.Remove(label);
             return true;
         }
 

@@ -557,6 +557,7 @@ namespace NS_ZenbeVex
 		private void OnDestroy()
 		{
 			PlayLoopingAuraSound(0, ETransformationType.MAIN);
+			PlayLoopingAuraSound(0, ETransformationType.KAIOKEN);
 
 			if (IsAuthority())
 			{

@@ -353,7 +353,7 @@ namespace NS_ZenbeVex
 
                 // Carry over the previous playback so transforms don't hiccup. Only meaningful when
                 // both animators exist — first-time setup (prevAnimator == null) has nothing to copy.
-                if (prevAnimator != null && prevAnimator != GetCharacterDirection().modelAnimator)
+                if (prevAnimator != null && GetCharacterDirection().modelAnimator != null && prevAnimator != GetCharacterDirection().modelAnimator)
                 {
                     for (int i = 0; i < 2; i++)
                     {
@@ -362,7 +362,7 @@ namespace NS_ZenbeVex
                     }
                 }
 
-                MainPlugin.DebugLog($"SetCurrentCharacterModel() : Character Direction Animator = {GetCharacterDirection().modelAnimator.name}");
+                MainPlugin.DebugLog($"SetCurrentCharacterModel() : Character Direction Animator = {GetCharacterDirection().modelAnimator?.name}");
             }
 
             OnCharacterModelChangedForCharacterBody(m_currentCharacterModel.transform);
@@ -1035,7 +1035,7 @@ namespace NS_ZenbeVex
                         continue;
                     }
                     // Face has two textures to account for :think:
-                    else if (skinData.m_bodyRenderers[i].name.Contains("SKIN_") && skinData.m_bodyRenderers[i].name.Contains("BP_FACE"))
+                    else if (skinData.m_bodyRenderers[i].name.Contains("SKIN_", StringComparison.OrdinalIgnoreCase) && skinData.m_bodyRenderers[i].name.Contains("BP_FACE"))
                     {
                         skinData.m_bodyRenderers[i].materials[0].color = newColor;
                     }
