@@ -66,6 +66,29 @@ namespace ZenbeVex.Tests
             Assert.True(swings.IndexOf("  [sound] primary_swing_1") < swings.IndexOf("  [sound] primary_swing_2"));
         }
 
+        // The pack's combo with a second hit on its first strike
+        private class TwoHitFirstStrikeMelee : Example.Pack.SaiyanMelee
+        {
+            protected override void InitMeleeAttackData()
+            {
+                base.InitMeleeAttackData();
+                m_meleeAttacks[0].AddAnimTimeUntilHit(0.6f);
+            }
+        }
+
+        [Fact]
+        public void AStrikeAfterATwoHitStrikeStartsFromItsOwnFirstHit()
+        {
+            StartRun();
+            SpawnEnemy(100000f);
+            Player.skillLocator.primary.skillDef.activationState = new EntityStates.SerializableEntityStateType(typeof(TwoHitFirstStrikeMelee));
+
+            List<string> held = Do("hold Mouse0 1.2");
+
+            Assert.Empty(Engine.Errors);
+            Assert.Contains("  [sound] primary_swing_2", held);
+        }
+
         [Fact]
         public void HeldSecondaryChargesTheBeamOnKiThenItsFireHitsAtItsTickRate()
         {
@@ -205,6 +228,42 @@ namespace ZenbeVex.Tests
             GameObject blast = Engine.AllGameObjects().Single(go => go.name.StartsWith("ZenbeBlastExplosion") && go.activeInHierarchy);
             Assert.Equal(3f, blast.GetComponentInChildren<ParticleSystem>().transform.localScale.x);
             Assert.Single(Scenes.RecentShakes);
+        }
+
+        [Fact]
+        public void AProjectileWithoutOwnerPlaysItsDestroySoundItself()
+        {
+            StartRun();
+            var projectile = new GameObject("ZenbeBlast");
+            projectile.AddComponent<NetworkIdentity>();
+            projectile.AddComponent<ProjectileController>();
+            projectile.AddComponent<OnProjectileDestroyComponent>().SoundIDToPlayOnDestroy = BaseSounds.hits_small;
+            NetworkServer.Spawn(projectile);
+            Object.Destroy(projectile);
+
+            List<string> shown = Do("wait 0.1");
+
+            Assert.Empty(Engine.Errors);
+            Assert.Contains("  [sound] hits_small", shown);
+        }
+
+        public static void MarkCalled(GameObject target) => target.name += " called";
+
+        [Fact]
+        public void CmdCallFunctionCallsOnlyAFunctionItsPackAllowed()
+        {
+            StartRun();
+            NetworkHandler network = PlayerComponent<NetworkHandler>();
+            var target = new GameObject("target");
+            var function = (typeof(CombatTests).Assembly.GetName().Name, nameof(CombatTests), nameof(MarkCalled));
+
+            network.CmdCallFunction(function.Item1, function.Item2, function.Item3, target, true, false, true, false);
+            Assert.Equal("target", target.name);
+
+            NetworkHandler.s_callableFunctions.Add(function);
+            network.CmdCallFunction(function.Item1, function.Item2, function.Item3, target, true, false, true, false);
+            NetworkHandler.s_callableFunctions.Remove(function);
+            Assert.Equal("target called", target.name);
         }
 
         [Fact]

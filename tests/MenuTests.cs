@@ -68,6 +68,21 @@ namespace ZenbeVex.Tests
         }
 
         [Fact]
+        public void TooltipShowsTheUniqueSkillsNameAndDescriptionInTheCurrentLanguage()
+        {
+            RoR2.Skills.SkillDef superBeam = RoR2.Skills.SkillCatalog.GetSkillDef(RoR2.Skills.SkillCatalog.FindSkillIndexByName("ZenbeSuperBeam"));
+            superBeam.skillNameToken = "ZENBE_SUPERBEAM_NAME";
+            superBeam.skillDescriptionToken = "ZENBE_SUPERBEAM_DESC";
+            Language.english.SetStringByToken("ZENBE_SUPERBEAM_NAME", "Super Beam");
+            Language.english.SetStringByToken("ZENBE_SUPERBEAM_DESC", "A Super Saiyan's beam.");
+
+            string shown = string.Join("\n", Do("lobby", "select Zenbe"));
+
+            Assert.Contains("[ui] Tooltip_main_skill_name_text: Super Beam", shown);
+            Assert.Contains("[ui] Tooltip_main_skill_text: A Super Saiyan's beam.", shown);
+        }
+
+        [Fact]
         public void RemoveTakesTheSelectedFormOffTheRunsRoster()
         {
             Do("lobby", "select Zenbe", "click TransformationListElement_1/Background", "click Remove_Button");

@@ -119,6 +119,22 @@ namespace ZenbeVex.Tests
         }
 
         [Fact]
+        public void ATimerGivenItsMaxTimeAfterConstructionRunsAndElapses()
+        {
+            bool elapsed = false;
+            var timer = new NS_ZenbeVex.Timer(() => elapsed = true);
+
+            timer.SetMaxTime(1f);
+            timer.Restart();
+            timer.Update(0.5f);
+            Assert.True(timer.IsRunning());
+            timer.Update(0.5f);
+
+            Assert.True(elapsed);
+            Assert.True(timer.HasElapsed());
+        }
+
+        [Fact]
         public void VoiceSoundsArePostedOnlyWhileVoicesAreEnabled()
         {
             StartRun();

@@ -1,6 +1,7 @@
 using R2API.Utils;
 using RoR2;
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -306,7 +307,7 @@ namespace NS_ZenbeVex
         [ClientRpc]
         public void RpcUltrainstinctDodge(float kiCost)
         {
-            if (!this.localPlayerAuthority)
+            if (!IsAuthority())
             {
                 return;
             }
@@ -843,6 +844,9 @@ namespace NS_ZenbeVex
         #endregion
 
         #region CallFunction
+        // The functions that a client's CmdCallFunction may call: (assemblyName, classTypeName, functionName), added by the pack that owns them
+        public static readonly HashSet<(string, string, string)> s_callableFunctions = new HashSet<(string, string, string)>();
+
         public void InternalCallFunction(in string assemblyName, in string classTypeName, in string functionName, bool isStaticFunction, bool checkAuthority, params object[] functionParams)
         {
             if ((checkAuthority && IsAuthority()) || !checkAuthority)
@@ -882,6 +886,8 @@ namespace NS_ZenbeVex
         [Command]
         public void CmdCallFunction(string assemblyName, string classTypeName, string functionName, GameObject param_GO, bool isStaticFunction, bool checkAuthority, bool callOnServer, bool callOnClients)
         {
+            if (!s_callableFunctions.Contains((assemblyName, classTypeName, functionName))) { return; }
+
             if (callOnServer)
             {
                 InternalCallFunction(assemblyName, classTypeName, functionName, isStaticFunction, checkAuthority, param_GO);
@@ -920,6 +926,7 @@ namespace NS_ZenbeVex
                 if (!enemyBody.healthComponent.alive) { continue; }
 
                 float radius = Mathf.Max(0.3f, enemyBody.radius);
+                Vector3 enemyTargetPos = position;
 
                 //is above ground?
                 Vector3 enemyPos = enemyBody.transform.position;
@@ -927,13 +934,13 @@ namespace NS_ZenbeVex
                 RaycastHit raycastHit;
                 if (Physics.SphereCast(enemyPos, radius, direction, out raycastHit, 0f, LayerIndex.world.mask, QueryTriggerInteraction.Ignore))
                 {
-                    position = raycastHit.point + raycastHit.normal * radius;
+                    enemyTargetPos = raycastHit.point + raycastHit.normal * radius;
                 }
 
                 if (enemyBody.characterMotor != null)
                 {
                     enemyBody.characterMotor.velocity = Vector3.zero;
-                    enemyBody.characterMotor.Motor.SetPosition(position, false);
+                    enemyBody.characterMotor.Motor.SetPosition(enemyTargetPos, false);
                 }
                 else
                 {
@@ -941,11 +948,11 @@ namespace NS_ZenbeVex
                     {
                         Rigidbody rigidbody = enemyBody.GetComponent<Rigidbody>();
                         rigidbody.velocity = Vector3.zero;
-                        rigidbody.MovePosition(position);
+                        rigidbody.MovePosition(enemyTargetPos);
                     }
                     else
                     {
-                        enemyBody.transform.position = position;
+                        enemyBody.transform.position = enemyTargetPos;
                     }
                 }
             }

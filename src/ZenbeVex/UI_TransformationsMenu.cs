@@ -88,13 +88,16 @@ namespace NS_ZenbeVex
                 m_mainTooltipText.text = GetTransformationTooltipInfo(cachedTransform);
                 string skillRawName = MainPlugin.GetMainPlugin().GetTrainingMenuUI().m_characterTransformationSkillBank != null ?
                     MainPlugin.GetMainPlugin().GetTrainingMenuUI().m_characterTransformationSkillBank.GetTransformationSkillName(cachedTransform.GetUniqueSkillNameID()) : "";
+                m_mainToolTipSkillNameText.text = "";
+                m_mainToolTipSkillText.text = "";
+                m_mainToolTipSkillImage.sprite = null;
                 if (skillRawName != "")
                 {
                     SkillDef skillDef = SkillCatalog.GetSkillDef(SkillCatalog.FindSkillIndexByName(skillRawName));
                     if(skillDef != null)
                     {
-                        m_mainToolTipSkillNameText.text = skillDef.skillName;
-                        m_mainToolTipSkillText.text = skillDef.skillDescriptionToken;
+                        m_mainToolTipSkillNameText.text = Language.GetString(skillDef.skillNameToken);
+                        m_mainToolTipSkillText.text = Language.GetString(skillDef.skillDescriptionToken);
                         m_mainToolTipSkillImage.sprite = skillDef.icon;
                     }
                 }
@@ -215,7 +218,7 @@ namespace NS_ZenbeVex
             }
 
             goArray.AddElement(newOptionElement);
-            Vector2 originalListSize = m_transformationListContent.GetComponent<RectTransform>().sizeDelta;
+            Vector2 originalListSize = listTransform.GetComponent<RectTransform>().sizeDelta;
             listTransform.GetComponent<RectTransform>().sizeDelta = new Vector2(originalListSize.x, goArray.GetCount() * Mathf.Abs(optionYheight));
         }
         private void HighlightSelectedTransformationElement()

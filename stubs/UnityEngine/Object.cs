@@ -193,6 +193,8 @@ namespace UnityEngine
             coroutine.Step();
             return coroutine;
         }
+
+        public void StopCoroutine(Coroutine routine) => routine.done = true;
     }
 
     public class ScriptableObject : Object

@@ -220,10 +220,11 @@ namespace NS_ZenbeVex
                     }
                     else if (!m_nextAttackAvailable)
                     {
-                        if (m_attackTimer > currentAnimDuration * (GetCurrentMeleeAttack().AnimTimesUntilHit[GetCurrentMeleeAttack().AnimTimesUntilHit.Count - 1] + currentAnimDuration * GetCurrentMeleeAttack().ExtraAnimTimeUntilCombo))
+                        if (m_attackTimer > currentAnimDuration * (GetCurrentMeleeAttack().AnimTimesUntilHit[GetCurrentMeleeAttack().AnimTimesUntilHit.Count - 1] + GetCurrentMeleeAttack().ExtraAnimTimeUntilCombo))
                         {
                             m_nextAttackAvailable = true;
                             m_attackIndex++;
+                            m_currentHitIndex = 0;
                             if (m_attackIndex == m_meleeAttacks.Length)
                             {
                                 ResetCombo();

@@ -710,7 +710,7 @@ namespace NS_ZenbeVex
             characterDirection.overrideAnimatorForwardTransform = null;
             characterDirection.rootMotionAccumulator = null;
             characterDirection.modelAnimator = GetStartingModelAnimator(ref characterModelGameObject);
-            MainPlugin.DebugLog($"Assigning Model Animator '{characterDirection.modelAnimator.name}'");
+            MainPlugin.DebugLog($"Assigning Model Animator '{characterDirection.modelAnimator?.name}'");
             characterDirection.driveFromRootRotation = false;
             characterDirection.turnSpeed = 720f;
 

@@ -171,6 +171,8 @@ namespace NS_ZenbeVex
         {
             base.OnExit();
 
+            MainPlugin.StopSoundEvent(ref m_currentChargeSoundID);
+
             if (m_currentKiChargeFX != null)
             {
                 Destroy(m_currentKiChargeFX);

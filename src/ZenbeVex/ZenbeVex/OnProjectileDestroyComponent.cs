@@ -61,7 +61,15 @@ namespace NS_ZenbeVex
             }
             else if(SoundIDToPlayOnDestroy != 0)
             {
-                GetComponent<RoR2.Projectile.ProjectileController>().owner.GetComponent<NetworkHandler>().PlaySoundNetworked(this.gameObject, SoundIDToPlayOnDestroy, 100, false);
+                GameObject owner = GetComponent<RoR2.Projectile.ProjectileController>().owner;
+                if (owner != null)
+                {
+                    owner.GetComponent<NetworkHandler>().PlaySoundNetworked(this.gameObject, SoundIDToPlayOnDestroy, 100, false);
+                }
+                else
+                {
+                    PlaySoundEvent(this.gameObject, SoundIDToPlayOnDestroy, 100);
+                }
             }
         }
 

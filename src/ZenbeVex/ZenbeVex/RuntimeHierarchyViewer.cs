@@ -67,6 +67,7 @@ namespace NS_ZenbeVex
                                 if (HierachyTracker.transform.parent.GetChild(i).childCount > 0)
                                 {
                                     HierachyTracker.transform.SetParent(HierachyTracker.transform.parent.GetChild(i));
+                                    break;
                                 }
                             }
                         }

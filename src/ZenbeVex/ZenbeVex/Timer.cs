@@ -83,6 +83,10 @@ namespace NS_ZenbeVex
         public void SetMaxTime(float maxTime)
         {
             m_maxTime = maxTime;
+            if (m_timerState == ETimerState.Uninitialised)
+            {
+                m_timerState = ETimerState.Idle;
+            }
         }
 
         public float GetMaxTime()

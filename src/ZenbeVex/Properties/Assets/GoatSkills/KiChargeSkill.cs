@@ -71,9 +71,10 @@ namespace NS_ZenbeVex
 
             m_currentState = EKiChargeState.Started;
             StartupTime = GetAnimationTime(kiChargeStartAnimClipName);
+            RecoveryTime = GetAnimationTime(kiChargeEndAnimClipName);
 
             m_startupTimer = new Timer(StartupTime, OnStartupComplete);
-            m_recoveryTimer = new Timer(0.1f, OnRecoveryComplete, OnRecoveryStarted);
+            m_recoveryTimer = new Timer(RecoveryTime, OnRecoveryComplete, OnRecoveryStarted);
 
             m_usedOnGround = characterMotor.isGrounded;
 

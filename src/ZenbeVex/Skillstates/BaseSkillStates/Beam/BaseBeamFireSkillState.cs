@@ -15,6 +15,7 @@ namespace NS_ZenbeVex
         private BeamFireValues m_beamFireValues;
 
         private GameObject currentBeamFX;
+        private Coroutine m_mainCoroutine;
 
         private float m_hitTimer;
         private float m_hitTimerMax;
@@ -175,12 +176,12 @@ namespace NS_ZenbeVex
                     if (system.name == "Line")
                     {
                         main.startSpeed = main.startSpeed.constant * scaleVal;
-                        break;
+                        continue;
                     }
                     if (system.name == "Head")
                     {
                         shapeModule.position = shapeModule.position + new Vector3(0, 0, main.startSpeed.constant * ((scaleVal - 1) * 2));
-                        break;
+                        continue;
                     }
                 }
             }
@@ -261,7 +262,7 @@ namespace NS_ZenbeVex
             };
             ShakeEmitter.CreateSimpleShakeEmitter(transform.position, wave, m_beamFireValues.beamDuration + 0.1f, 200f, false);
 
-            m_characterModelSwap.StartCoroutine(MainCoroutine());
+            m_mainCoroutine = m_characterModelSwap.StartCoroutine(MainCoroutine());
         }
 
         Collider[] CollectEnemies(float radius, Vector3 positionStart, Vector3 positionEnd)
@@ -282,6 +283,10 @@ namespace NS_ZenbeVex
         {
             base.OnExit();
 
+            if (m_mainCoroutine != null)
+            {
+                m_characterModelSwap.StopCoroutine(m_mainCoroutine);
+            }
             DestroyCurrentBeamFX();
 
             if (isAuthority)
