@@ -247,7 +247,7 @@ namespace ZenbeVex.Tests
             Assert.Contains("  [sound] hits_small", shown);
         }
 
-        public static void MarkCalled(GameObject target) => target.name += " called";
+        private static void MarkCalled(GameObject target) => target.name += " called";
 
         [Fact]
         public void CmdCallFunctionCallsOnlyAFunctionItsPackAllowed()
