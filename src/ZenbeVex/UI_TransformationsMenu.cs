@@ -88,19 +88,22 @@ namespace NS_ZenbeVex
                 m_mainTooltipText.text = GetTransformationTooltipInfo(cachedTransform);
                 string skillRawName = MainPlugin.GetMainPlugin().GetTrainingMenuUI().m_characterTransformationSkillBank != null ?
                     MainPlugin.GetMainPlugin().GetTrainingMenuUI().m_characterTransformationSkillBank.GetTransformationSkillName(cachedTransform.GetUniqueSkillNameID()) : "";
-                m_mainToolTipSkillNameText.text = "";
-                m_mainToolTipSkillText.text = "";
-                m_mainToolTipSkillImage.sprite = null;
+                string skillName = "";
+                string skillText = "";
+                Sprite skillIcon = null;
                 if (skillRawName != "")
                 {
                     SkillDef skillDef = SkillCatalog.GetSkillDef(SkillCatalog.FindSkillIndexByName(skillRawName));
                     if(skillDef != null)
                     {
-                        m_mainToolTipSkillNameText.text = Language.GetString(skillDef.skillNameToken);
-                        m_mainToolTipSkillText.text = Language.GetString(skillDef.skillDescriptionToken);
-                        m_mainToolTipSkillImage.sprite = skillDef.icon;
+                        skillName = Language.GetString(skillDef.skillNameToken);
+                        skillText = Language.GetString(skillDef.skillDescriptionToken);
+                        skillIcon = skillDef.icon;
                     }
                 }
+                m_mainToolTipSkillNameText.text = skillName;
+                m_mainToolTipSkillText.text = skillText;
+                m_mainToolTipSkillImage.sprite = skillIcon;
             }
         }
         private void CheckIsCurrentlyDisplaying()
