@@ -198,9 +198,7 @@ namespace NS_ZenbeVex
 				return 1f;
 			}
 
-			float animLength = selectedAnimClips.First().length / divisorScale;
-
-			return animLength;
+			return selectedAnimClips.First().length / divisorScale;
 		}
 
 		private float m_chargeMult = 1f;
@@ -218,19 +216,19 @@ namespace NS_ZenbeVex
 			helperCard.nodeGraphType = MapNodeGroup.GraphType.Ground;
 			helperCard.prefab = LegacyResourcesAPI.Load<GameObject>("SpawnCards/HelperPrefab");
 
-			GameObject gameObject = DirectorCore.instance.TrySpawnObject(new DirectorSpawnRequest(helperCard, new DirectorPlacementRule
+			GameObject helperObject = DirectorCore.instance.TrySpawnObject(new DirectorSpawnRequest(helperCard, new DirectorPlacementRule
 			{
 				placementMode = DirectorPlacementRule.PlacementMode.NearestNode,
 				position = characterBody.transform.position
 			}, RoR2Application.rng));
 
-			if (gameObject)
+			if (helperObject)
 			{
-				TeleportHelper.TeleportBody(characterBody, gameObject.transform.position);
+				TeleportHelper.TeleportBody(characterBody, helperObject.transform.position);
 				GameObject teleportEffectPrefab = Run.instance.GetTeleportEffectPrefab(characterBody.gameObject);
 				if (teleportEffectPrefab)
 				{
-					EffectManager.SimpleEffect(teleportEffectPrefab, gameObject.transform.position, Quaternion.identity, true);
+					EffectManager.SimpleEffect(teleportEffectPrefab, helperObject.transform.position, Quaternion.identity, true);
 				}
 				Destroy(gameObject);
 			}
@@ -275,14 +273,14 @@ namespace NS_ZenbeVex
 			{
 				if (this.hasAimAnimator && this.aimAnimator.aimType == AimAnimator.AimType.Smart)
 				{
-					Vector3 vector = (this.moveVector == Vector3.zero) ? this.characterDirection.forward : this.moveVector;
-					float num = Vector3.Angle(this.aimDirection, vector);
-					float num2 = Mathf.Max(this.aimAnimator.pitchRangeMax + this.aimAnimator.pitchGiveupRange, this.aimAnimator.yawRangeMax + this.aimAnimator.yawGiveupRange);
-					this.characterDirection.moveVector = ((this.characterBody && this.characterBody.shouldAim && num > num2) ? this.aimDirection : vector);
+					Vector3 desiredDirection = (this.moveVector == Vector3.zero) ? this.characterDirection.forward : this.moveVector;
+					float aimAngle = Vector3.Angle(this.aimDirection, desiredDirection);
+					float maxAimAngle = Mathf.Max(this.aimAnimator.pitchRangeMax + this.aimAnimator.pitchGiveupRange, this.aimAnimator.yawRangeMax + this.aimAnimator.yawGiveupRange);
+					this.characterDirection.moveVector = ((this.characterBody && this.characterBody.shouldAim && aimAngle > maxAimAngle) ? this.aimDirection : desiredDirection);
 				}
 				else
 				{
-					this.characterDirection.moveVector = ((bool)this.characterBody && this.characterBody.shouldAim) ? this.aimDirection : this.moveVector;
+					this.characterDirection.moveVector = (this.characterBody && this.characterBody.shouldAim) ? this.aimDirection : this.moveVector;
 				}
 			}
 			if (base.isAuthority)
@@ -291,12 +289,12 @@ namespace NS_ZenbeVex
 
 				if (characterBody)
 				{
-					bool flag = sprintInputReceived;
+					bool isSprinting = sprintInputReceived;
 					if (this.moveVector.magnitude <= 0.5f)
 					{
-						flag = false;
+						isSprinting = false;
 					}
-					characterBody.isSprinting = flag;
+					characterBody.isSprinting = isSprinting;
 					sprintInputReceived = false;
 				}
 			}
@@ -306,8 +304,8 @@ namespace NS_ZenbeVex
 		{
 			if (characterMotor != null)
 			{
-				bool flag = false;
-				bool flag2 = false;
+				bool isFeatherJump = false;
+				bool isBoostJump = false;
 				if (this.jumpInputReceived && this.characterBody && this.characterMotor.jumpCount < this.characterBody.maxJumpCount)
 				{
 					int itemCount = this.characterBody.inventory.GetItemCount(RoR2Content.Items.JumpBoost);
@@ -315,19 +313,19 @@ namespace NS_ZenbeVex
 					float verticalBonus = 1f;
 					if (this.characterMotor.jumpCount >= this.characterBody.baseJumpCount)
 					{
-						flag = true;
+						isFeatherJump = true;
 						horizontalBonus = 1.5f;
 						verticalBonus = 1.5f;
 					}
 					else if (itemCount > 0f && this.characterBody.isSprinting)
 					{
-						float num = this.characterBody.acceleration * this.characterMotor.airControl;
-						if (this.characterBody.moveSpeed > 0f && num > 0f)
+						float airAcceleration = this.characterBody.acceleration * this.characterMotor.airControl;
+						if (this.characterBody.moveSpeed > 0f && airAcceleration > 0f)
 						{
-							flag2 = true;
-							float num2 = Mathf.Sqrt(10f * itemCount / num);
-							float num3 = this.characterBody.moveSpeed / num;
-							horizontalBonus = (num2 + num3) / num3;
+							isBoostJump = true;
+							float boostTime = Mathf.Sqrt(10f * itemCount / airAcceleration);
+							float accelerationTime = this.characterBody.moveSpeed / airAcceleration;
+							horizontalBonus = (boostTime + accelerationTime) / accelerationTime;
 						}
 					}
 					GenericCharacterMain.ApplyJumpVelocity(this.characterMotor, this.characterBody, horizontalBonus, verticalBonus, false);
@@ -347,7 +345,7 @@ namespace NS_ZenbeVex
 							}
 						}
 					}
-					if (flag)
+					if (isFeatherJump)
 					{
 						EffectManager.SpawnEffect(LegacyResourcesAPI.Load<GameObject>("Prefabs/Effects/FeatherEffect"), new EffectData
 						{
@@ -362,7 +360,7 @@ namespace NS_ZenbeVex
 							scale = this.characterBody.radius
 						}, true);
 					}
-					if (flag2)
+					if (isBoostJump)
 					{
 						EffectManager.SpawnEffect(LegacyResourcesAPI.Load<GameObject>("Prefabs/Effects/BoostJumpEffect"), new EffectData
 						{
@@ -377,18 +375,17 @@ namespace NS_ZenbeVex
 
 		private void MainStateApplyJumpVelocity(CharacterMotor characterMotor, CharacterBody characterBody, float horizontalBonus, float verticalBonus, bool vault = false)
 		{
-			Vector3 vector = characterMotor.moveDirection;
+			Vector3 direction = characterMotor.moveDirection;
 			if (vault)
 			{
-				characterMotor.velocity = vector;
+				characterMotor.velocity = direction;
 			}
 			else
 			{
-				vector.y = 0f;
-				vector.Normalize();
-				characterMotor.velocity = vector * characterBody.moveSpeed * horizontalBonus;
-				float num = characterBody.jumpPower * verticalBonus;
-				characterMotor.velocity.y = num;
+				direction.y = 0f;
+				direction.Normalize();
+				characterMotor.velocity = direction * characterBody.moveSpeed * horizontalBonus;
+				characterMotor.velocity.y = characterBody.jumpPower * verticalBonus;
 			}
 			characterMotor.Motor.ForceUnground(0.1f);
 		}
@@ -464,38 +461,38 @@ namespace NS_ZenbeVex
 			characterMotor.velocity = velocity;
 		}
 
-		protected bool ColliderDamage(Collider[] array, float damageMulti, float coeff, float extraDamageStat = 0f, DamageType damageType = DamageType.Generic, Vector3 force = new Vector3(), GameObject hitFXPrefab = null, List<HurtBoxGroup> alreadyDamagedGroups = null)
+		protected bool ColliderDamage(Collider[] colliders, float damageMulti, float coeff, float extraDamageStat = 0f, DamageType damageType = DamageType.Generic, Vector3 force = new Vector3(), GameObject hitFXPrefab = null, List<HurtBoxGroup> alreadyDamagedGroups = null)
 		{
-			IEnumerable<Collider> value = from x in array
+			IEnumerable<Collider> hurtBoxColliders = from x in colliders
 										  where x.GetComponent<HurtBox>() != null
 										  select x;
-			List<HurtBoxGroup> list = (alreadyDamagedGroups != null) ? alreadyDamagedGroups : new List<HurtBoxGroup>();
-			GameObject gameObject = (hitFXPrefab != null) ? hitFXPrefab : BaseAssets.HitFX;
+			List<HurtBoxGroup> damagedGroups = (alreadyDamagedGroups != null) ? alreadyDamagedGroups : new List<HurtBoxGroup>();
+			GameObject hitFX = (hitFXPrefab != null) ? hitFXPrefab : BaseAssets.HitFX;
 			bool result = false;
-			foreach (Collider collider in value)
+			foreach (Collider collider in hurtBoxColliders)
 			{
-				HurtBox component = collider.GetComponentInChildren<HurtBox>();
-				if (!(component == null) && !(component.healthComponent == healthComponent) && list.Where((HurtBoxGroup x) => x == component.hurtBoxGroup).Count<HurtBoxGroup>() <= 0)
+				HurtBox hurtBox = collider.GetComponentInChildren<HurtBox>();
+				if (!(hurtBox == null) && !(hurtBox.healthComponent == healthComponent) && damagedGroups.Where((HurtBoxGroup x) => x == hurtBox.hurtBoxGroup).Count<HurtBoxGroup>() <= 0)
 				{
-					bool validHurtbox = component.teamIndex != teamComponent.teamIndex || FriendlyFireManager.friendlyFireMode > FriendlyFireManager.FriendlyFireMode.Off;
+					bool validHurtbox = hurtBox.teamIndex != teamComponent.teamIndex || FriendlyFireManager.friendlyFireMode > FriendlyFireManager.FriendlyFireMode.Off;
 
 					if (validHurtbox)
 					{
-						list.Add(component.hurtBoxGroup);
+						damagedGroups.Add(hurtBox.hurtBoxGroup);
 						DamageInfo damageInfo = new DamageInfo();
 						damageInfo.damage = this.damageStat + extraDamageStat;
 						damageInfo.damage *= damageMulti;
 						damageInfo.attacker = base.gameObject;
 						damageInfo.procCoefficient = coeff;
-						damageInfo.position = component.transform.position;
+						damageInfo.position = hurtBox.transform.position;
 						damageInfo.crit = RollCrit();
 						damageInfo.damageType = damageType;
 						damageInfo.force = force;
 
-						GetNetworkHandler().ApplyDamageNetworked(damageInfo, component.healthComponent.gameObject);
+						GetNetworkHandler().ApplyDamageNetworked(damageInfo, hurtBox.healthComponent.gameObject);
 
-						Vector3 closesPoint = component.collider.ClosestPoint(base.transform.position);
-						MainPlugin.SpawnFX(gameObject, closesPoint, Quaternion.identity, 1f);
+						Vector3 closesPoint = hurtBox.collider.ClosestPoint(base.transform.position);
+						MainPlugin.SpawnFX(hitFX, closesPoint, Quaternion.identity, 1f);
 						result = true;
 					}
 				}
