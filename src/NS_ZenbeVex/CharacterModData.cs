@@ -15,7 +15,7 @@ namespace NS_ZenbeVex
         public List<int> ValidMainTransformationsIndexes;
         private string[] CharacterFamilyNames;
 
-        public void InitCharacterFamilyNames() { CharacterFamilyNames = new string[6]; }
+        public void InitCharacterFamilyNames() { CharacterFamilyNames = new string[MainPlugin.NumOfSkillFamilies]; }
 
         public string GetCharacterSkillFamilyName(int index)
         {

@@ -280,7 +280,7 @@ namespace NS_ZenbeVex
         }
         private void OnExtraTransformationButtonClicked(int tIndex)
         {
-            if (TransformationBank.GetChosenRuntimeMainTransformationIndexesCount(false, true) < 18)
+            if (TransformationBank.GetChosenRuntimeMainTransformationIndexesCount(false, true) < MainPlugin.MAX_TRANSFORMATIONS_LIMIT)
             {
                 TransformationBank.AddChosenRuntimeTransformationIndex(tIndex, ETransformationType.MAIN);
                 MainPlugin.GetMainPlugin().GetTrainingMenuUI().DisplayTransformationVisualFromSelectedIndex();

@@ -28,7 +28,7 @@ namespace NS_ZenbeVex
 
 		//Uses delay timer to avoid accidental mainTransformations when attempting kaioken
 		private const float m_transformationDelayMax = 0.25f;
-		private Timer m_transformationDelayTimer = new Timer(0.25f);
+		private Timer m_transformationDelayTimer = new Timer(m_transformationDelayMax);
 		private float m_transformationButtonTimeHeld = 0f;
 		private const float m_maxTimeHeldToMainTransform = 0.3f;
 		private const float m_minTimeHeldToKaiokenTransform = (m_maxTimeHeldToMainTransform + 0.5f);
