@@ -910,7 +910,7 @@ namespace NS_ZenbeVex
                 timer.duration = duration;
             }
 
-            EffectDef item = new EffectDef(effectPrefab);
+            EffectDef effectDef = new EffectDef(effectPrefab);
             ContentAddition.AddEffect(effectPrefab);
         }
 
@@ -1082,11 +1082,11 @@ namespace NS_ZenbeVex
             {
                 var components = GetComponentsCache<GenericSkill>.GetGameObjectComponents(bodyPrefabBodyComponent.gameObject);
                 int i = 0;
-                for (int num = 4; i < num; i++)
+                for (int skillSlotCount = 4; i < skillSlotCount; i++)
                 {
-                    var o = rowType.GetMethod("FromSkillSlot", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public).Invoke("FromSkillSlot", new object[] { self, currentDisplayData.bodyIndex, i, components[i] });
+                    var skillRow = rowType.GetMethod("FromSkillSlot", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public).Invoke("FromSkillSlot", new object[] { self, currentDisplayData.bodyIndex, i, components[i] });
 
-                    (rows as System.Collections.IList).Add(o);
+                    (rows as System.Collections.IList).Add(skillRow);
                 }
 
                 CharacterSkinCatalog.AssignIcons();
@@ -1176,14 +1176,14 @@ namespace NS_ZenbeVex
             // reset custom handlers for all survivors in the [title menu].
             for (int i = 0; i < ContentManager.survivorDefs.Length; i++)
             {
-                var component = ContentManager.survivorDefs[i].bodyPrefab.GetComponent<CharacterBody>();
-                if ( component != null )
+                var characterBody = ContentManager.survivorDefs[i].bodyPrefab.GetComponent<CharacterBody>();
+                if ( characterBody != null )
                 {
-                    ForceAddComponents_AllCharacters(component);
+                    ForceAddComponents_AllCharacters(characterBody);
                 }
                 else
                 {
-                    UnityEngine.Debug.Log("ZalteNia::BaseMainMenuScreen_OnEnter_Hook(); " + ContentManager.survivorDefs[i].cachedName + " does not have a characterBody!?! WTF?!");
+                    UnityEngine.Debug.Log("MainPlugin::BaseMainMenuScreen_OnEnter_Hook(); " + ContentManager.survivorDefs[i].cachedName + " does not have a characterBody!?! WTF?!");
                 }
             }
         }

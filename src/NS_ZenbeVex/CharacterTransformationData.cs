@@ -25,10 +25,7 @@ public abstract class CharacterTransformationData : CharacterModComponent {
 	}
 
 	public override bool OnSerialize(NetworkWriter writer, bool forceAll) {
-		bool flag = default;
-
-		bool flag2 = base.OnSerialize(writer, forceAll);
-		return flag || flag2;
+		return base.OnSerialize(writer, forceAll);
 	}
 
 	public override void OnDeserialize(NetworkReader reader, bool initialState) {

@@ -34,8 +34,7 @@ namespace NS_ZenbeVex
 		public override void FixedUpdate()
 		{
 			base.FixedUpdate();
-			bool flag2 = base.characterMotor && base.characterMotor.velocity.y < 0f;
-			if (flag2)
+			if (base.characterMotor && base.characterMotor.velocity.y < 0f)
 			{
 				base.characterMotor.velocity.y = 0f;
 			}

@@ -81,8 +81,7 @@ namespace NS_ZenbeVex
 
         public override bool OnSerialize(NetworkWriter writer, bool forceAll)
         {
-            bool flag = false;
-            return flag;
+            return false;
         }
 
         public override void OnDeserialize(NetworkReader reader, bool initialState)
