@@ -347,10 +347,10 @@ namespace NS_ZenbeVex
                         var skillLocator = m_characterBody.skillLocator;
                         if (skillLocator.special)
                         {
-                            var specialSkill = skillLocator.GetSkillAtIndex(4);
-                            if (specialSkill != null)
+                            var uniqueSkill = skillLocator.GetSkillAtIndex(4);
+                            if (uniqueSkill != null)
                             {
-                                specialSkill.cooldownScale = skillLocator.special.cooldownScale;
+                                uniqueSkill.cooldownScale = skillLocator.special.cooldownScale;
                             }
                         }
                     }

@@ -336,15 +336,15 @@ namespace NS_ZenbeVex
             return characterDisplay;
         }
 
-        private void RegisterModelSwap(GameObject sephPrefab, GameObject sephDisplayPrefab, Type characterModalSwapClassType)
+        private void RegisterModelSwap(GameObject characterPrefab, GameObject characterDisplayPrefab, Type characterModelSwapClassType)
         {
-            sephPrefab.AddComponent(characterModalSwapClassType); // character select menu support
+            characterPrefab.AddComponent(characterModelSwapClassType); // character select menu support
 
-            var characterModalSwap = sephDisplayPrefab.AddComponent(characterModalSwapClassType) as CharacterModelSwapBase;
-            characterModalSwap.m_isDisplayModel = true;
+            var characterModelSwap = characterDisplayPrefab.AddComponent(characterModelSwapClassType) as CharacterModelSwapBase;
+            characterModelSwap.m_isDisplayModel = true;
         }        
 
-        protected virtual void RegisterCharacter(string characterName, Type characterModalSwapClassType, Texture characterIcon, GameObject characterGO, int numPrimarySkills, int numSecondarySkills, int numUtilitySkills, int numSpecialSkills, int numUniqueSkills)
+        protected virtual void RegisterCharacter(string characterName, Type characterModelSwapClassType, Texture characterIcon, GameObject characterGO, int numPrimarySkills, int numSecondarySkills, int numUtilitySkills, int numSpecialSkills, int numUniqueSkills)
         {
             MainPlugin.DebugLog("CharacterMainPluginBase::RegisterCharacter() : " + characterName);
 
@@ -358,8 +358,8 @@ namespace NS_ZenbeVex
             characterDisplayPrefab.AddComponent<NetworkIdentity>();
 
 
-            // hook the Character Modal Swap - for whatever reason, without this, our Character Select Menu / custom UI will not display anything
-            RegisterModelSwap(characterPrefab, characterDisplayPrefab, characterModalSwapClassType);
+            // hook the Character Model Swap - for whatever reason, without this, our Character Select Menu / custom UI will not display anything
+            RegisterModelSwap(characterPrefab, characterDisplayPrefab, characterModelSwapClassType);
 
             // Components
             RegisterComponents(characterPrefab, characterDisplayPrefab, cmd);
@@ -382,14 +382,14 @@ namespace NS_ZenbeVex
             // Survivor Definitions
             //  associated with other stuff eleswhere
             body.portraitIcon = characterIcon;
-            SurvivorDef sephSurvivorDef = ScriptableObject.CreateInstance(typeof(SurvivorDef)) as SurvivorDef;
-            sephSurvivorDef.cachedName = characterName;
-            sephSurvivorDef.bodyPrefab = characterPrefab;
-            sephSurvivorDef.descriptionToken = Environment.NewLine;
-            sephSurvivorDef.displayPrefab = characterDisplayPrefab;
-            sephSurvivorDef.primaryColor = CustomColors.Blue;
-            sephSurvivorDef.outroFlavorToken = CreateOutroText(); // outro text and endings (just outro text for now) are handled elsewhere which is good
-            ContentAddition.AddSurvivorDef(sephSurvivorDef);
+            SurvivorDef survivorDef = ScriptableObject.CreateInstance(typeof(SurvivorDef)) as SurvivorDef;
+            survivorDef.cachedName = characterName;
+            survivorDef.bodyPrefab = characterPrefab;
+            survivorDef.descriptionToken = Environment.NewLine;
+            survivorDef.displayPrefab = characterDisplayPrefab;
+            survivorDef.primaryColor = CustomColors.Blue;
+            survivorDef.outroFlavorToken = CreateOutroText(); // outro text and endings (just outro text for now) are handled elsewhere which is good
+            ContentAddition.AddSurvivorDef(survivorDef);
 
             // We have different body and display prefabs - if we ever source gameobjects from displayprefab and request component from bodyprefab, it doesn't work. So we should do this part after displayprefab is made
             // We reshape body collider so displayprefabs bounds need to be correct
@@ -400,7 +400,7 @@ namespace NS_ZenbeVex
                 CreateDoppelganger(characterPrefab);
             }
 
-            MainPlugin.DebugLog("Added SurvivorDef = " + ((int)sephSurvivorDef.survivorIndex).ToString());
+            MainPlugin.DebugLog("Added SurvivorDef = " + ((int)survivorDef.survivorIndex).ToString());
 
         } // RegisterCharacter() END
 
@@ -894,8 +894,8 @@ namespace NS_ZenbeVex
             ragdollController.bones = null;
             ragdollController.componentsToDisableOnRagdoll = null;
 
-            Animator aimAnimatorComponent = characterDirection.modelAnimator;
-            AimAnimator aimAnimator = (aimAnimatorComponent != null ? aimAnimatorComponent.gameObject : characterModelGameObject).AddComponent<AimAnimator>();
+            Animator modelAnimator = characterDirection.modelAnimator;
+            AimAnimator aimAnimator = (modelAnimator != null ? modelAnimator.gameObject : characterModelGameObject).AddComponent<AimAnimator>();
             aimAnimator.inputBank = inputBank;
             aimAnimator.directionComponent = characterDirection;
             aimAnimator.pitchRangeMax = 55f;
@@ -1052,9 +1052,9 @@ namespace NS_ZenbeVex
             return newMainHurtbox;
         }
 
-        protected virtual Animator GetStartingModelAnimator(ref GameObject characterPrefab)
+        protected virtual Animator GetStartingModelAnimator(ref GameObject characterModelGameObject)
         {
-            return characterPrefab.GetComponentInChildren<Animator>();
+            return characterModelGameObject.GetComponentInChildren<Animator>();
         }
 
         protected virtual void SetupAIDrivers(ref GameObject characterMasterGO)

@@ -216,9 +216,9 @@ namespace NS_ZenbeVex
         }
         public static void SetupRuntimeUltraInstinctValues()
         {
-            int ULIdx = FindRuntimeTransformationIndex("Ultra Instinct");
-            MainTransformationState ultraInstinctState = GetRuntimeTransformationState(ULIdx) as MainTransformationState;
-            MainTransformationState precedingState = GetRuntimeTransformationState(ULIdx - 1) as MainTransformationState;
+            int ultraInstinctIdx = FindRuntimeTransformationIndex("Ultra Instinct");
+            MainTransformationState ultraInstinctState = GetRuntimeTransformationState(ultraInstinctIdx) as MainTransformationState;
+            MainTransformationState precedingState = GetRuntimeTransformationState(ultraInstinctIdx - 1) as MainTransformationState;
             if (ultraInstinctState != null && precedingState != null)
             {
                 ultraInstinctState.SetFieldValue("m_damagePercentBonus", Mathf.Max(ultraInstinctState.GetDamagePercentBonus(), precedingState.GetDamagePercentBonus() + KingUtil.PercentToMult(25)));

@@ -851,13 +851,13 @@ namespace NS_ZenbeVex
         {
             if ((checkAuthority && IsAuthority()) || !checkAuthority)
             {
-                Type castedType = MainPlugin.FindTypeInAssembly(classTypeName, assemblyName);
+                Type classType = MainPlugin.FindTypeInAssembly(classTypeName, assemblyName);
 
                 if (isStaticFunction)
                 {
-                    if (castedType != null)
+                    if (classType != null)
                     {
-                        var methodInfo = castedType.GetMethod(functionName, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+                        var methodInfo = classType.GetMethod(functionName, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
                         if (methodInfo != null)
                         {
                             methodInfo.Invoke(null, functionParams);

@@ -80,14 +80,14 @@ namespace NS_ZenbeVex
         private void UpdateTooltip()
         {
             int chosenIndex = TransformationBank.GetChosenRuntimeTransformationIndex(MainPlugin.GetMainPlugin().GetTrainingMenuUI().m_selectedTransformationIndex);
-            MainTransformationState cachedTransform = MainPlugin.GetMainPlugin().GetTrainingMenuUI().GetTransformationState(chosenIndex) as MainTransformationState;
-            if(cachedTransform != null)
+            MainTransformationState transformationState = MainPlugin.GetMainPlugin().GetTrainingMenuUI().GetTransformationState(chosenIndex) as MainTransformationState;
+            if(transformationState != null)
             {
-                m_mainToolTipTransformationNameText.text = cachedTransform.GetDisplayName();
-                m_mainToolTipTransformationNameText.color = cachedTransform.GetTextColor();
-                m_mainTooltipText.text = GetTransformationTooltipInfo(cachedTransform);
+                m_mainToolTipTransformationNameText.text = transformationState.GetDisplayName();
+                m_mainToolTipTransformationNameText.color = transformationState.GetTextColor();
+                m_mainTooltipText.text = GetTransformationTooltipInfo(transformationState);
                 string skillRawName = MainPlugin.GetMainPlugin().GetTrainingMenuUI().m_characterTransformationSkillBank != null ?
-                    MainPlugin.GetMainPlugin().GetTrainingMenuUI().m_characterTransformationSkillBank.GetTransformationSkillName(cachedTransform.GetUniqueSkillNameID()) : "";
+                    MainPlugin.GetMainPlugin().GetTrainingMenuUI().m_characterTransformationSkillBank.GetTransformationSkillName(transformationState.GetUniqueSkillNameID()) : "";
                 string skillName = "";
                 string skillText = "";
                 Sprite skillIcon = null;
@@ -178,9 +178,9 @@ namespace NS_ZenbeVex
             for (int i = 0; i < TransformationBank.GetChosenRuntimeTransformationIndexesCount(); i++)
             {
                 int chosenIndex = TransformationBank.GetChosenRuntimeTransformationIndex(i);
-                TransformationState cachedTransform = MainPlugin.GetMainPlugin().GetTrainingMenuUI().GetTransformationState(chosenIndex);
-                if (cachedTransform == null || cachedTransform.IsBaseForm() || cachedTransform.GetTransformationType() != ETransformationType.MAIN) { continue; }
-                if (!(cachedTransform is MainTransformationState mTState) || mTState.IsUltraInstinct()) { continue; } //Skip Attempting to show Ultra Instinct
+                TransformationState transformationState = MainPlugin.GetMainPlugin().GetTrainingMenuUI().GetTransformationState(chosenIndex);
+                if (transformationState == null || transformationState.IsBaseForm() || transformationState.GetTransformationType() != ETransformationType.MAIN) { continue; }
+                if (!(transformationState is MainTransformationState mTState) || mTState.IsUltraInstinct()) { continue; } //Skip Attempting to show Ultra Instinct
 
                 CreateTransformationElement(ref m_transformationListElements, m_transformationListContent,
                     nonBaseForm_i, mTState, i, false);

@@ -23,15 +23,15 @@ namespace NS_ZenbeVex
             base.OnExecute(skillSlot);
             if (GetKiHandler(skillSlot) != null && skillSlot.characterBody != null && GetKiHandler(skillSlot).GetCharacterBody() != null && skillSlot.characterBody.GetInstanceID() == GetKiHandler(skillSlot).GetCharacterBody().GetInstanceID())
             {
-                float calculatedKiCostToExecute = GetCalculatedKiCostToExecute(BaseKiCostToExecute, skillSlot.cooldownScale);
-                float calculatedKiCostToExecute2 = GetCalculatedKiCostToExecute(PercentKiCostToExecute, skillSlot.cooldownScale);
-                if (calculatedKiCostToExecute != 0f)
+                float baseKiCost = GetCalculatedKiCostToExecute(BaseKiCostToExecute, skillSlot.cooldownScale);
+                float percentKiCost = GetCalculatedKiCostToExecute(PercentKiCostToExecute, skillSlot.cooldownScale);
+                if (baseKiCost != 0f)
                 {
-                    GetKiHandler(skillSlot).AddCurrentKi(0f - calculatedKiCostToExecute);
+                    GetKiHandler(skillSlot).AddCurrentKi(0f - baseKiCost);
                 }
-                if (calculatedKiCostToExecute2 > 0f)
+                if (percentKiCost > 0f)
                 {
-                    GetKiHandler(skillSlot).AddCurrentKi(0f - calculatedKiCostToExecute2 * GetKiHandler(skillSlot).GetMaxKi());
+                    GetKiHandler(skillSlot).AddCurrentKi(0f - percentKiCost * GetKiHandler(skillSlot).GetMaxKi());
                 }
                 if (MainPlugin.DEBUG_NO_COOLDOWN)
                 {
@@ -83,7 +83,7 @@ namespace NS_ZenbeVex
         {
             return new CharacterModInstanceData
             {
-                m_kiHandler = ((Component)skillSlot).GetComponent<KiHandler>()
+                m_kiHandler = skillSlot.GetComponent<KiHandler>()
             };
         }
     }

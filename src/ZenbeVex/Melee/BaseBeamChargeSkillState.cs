@@ -108,15 +108,15 @@ namespace NS_ZenbeVex
 
         protected virtual void GotoFireBeamState()
         {
-            BaseBeamFireSkillState fireKame = new BaseBeamFireSkillState();
+            BaseBeamFireSkillState fireBeamState = new BaseBeamFireSkillState();
 
             if (m_beamFireValuesToSend.sendChargingCameraOffset)
             {
                 m_beamFireValuesToSend.chargingCameraOffset = this.GetCameraPosition();
             }
-            fireKame.InitBeamFireValues(m_beamFireValuesToSend);
-            fireKame.SetChargeMult(this.GetChargeMult());
-            this.outer.SetNextState(fireKame);
+            fireBeamState.InitBeamFireValues(m_beamFireValuesToSend);
+            fireBeamState.SetChargeMult(this.GetChargeMult());
+            this.outer.SetNextState(fireBeamState);
         }
 
         public override void OnEnter()

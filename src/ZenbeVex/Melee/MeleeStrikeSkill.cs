@@ -391,12 +391,8 @@ namespace NS_ZenbeVex
 
         private Collider[] CollectEnemies(float radius, Vector3 position, float maxYDiff)
         {
-            Vector3 targetPosition = position;
-            float targetRadius = radius;
-            LayerIndex targetLayer = LayerIndex.entityPrecise;
-
             // Y Check
-            return Physics.OverlapSphere(targetPosition, targetRadius, targetLayer.mask)
+            return Physics.OverlapSphere(position, radius, LayerIndex.entityPrecise.mask)
                 .Where(col => Mathf.Abs(col.ClosestPoint(base.transform.position).y - base.transform.position.y) <= maxYDiff)
                 .ToArray();
         }

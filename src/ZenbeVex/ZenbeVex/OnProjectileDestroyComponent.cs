@@ -46,12 +46,12 @@ namespace NS_ZenbeVex
                 {
                     if (explosionFxScale != 1f)
                     {
-                        ParticleEffectScaler epic = newFX.GetComponent<ParticleEffectScaler>();
-                        if (epic == null)
+                        ParticleEffectScaler scaler = newFX.GetComponent<ParticleEffectScaler>();
+                        if (scaler == null)
                         {
-                            epic = newFX.AddComponent<ParticleEffectScaler>();
+                            scaler = newFX.AddComponent<ParticleEffectScaler>();
                         }
-                        epic.SetScale(explosionFxScale);
+                        scaler.SetScale(explosionFxScale);
                     }
                 }
                 if (SoundIDToPlayOnDestroy != 0)

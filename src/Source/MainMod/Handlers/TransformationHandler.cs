@@ -140,10 +140,10 @@ namespace NS_ZenbeVex
 		public MainTransformationState GetRuntimeUltraInstinctTransformation()
 		{
 			MainTransformationState ret = null;
-			int UI_Idx = GetRuntimeUltraInstinctTransformationIndex();
-			if (UI_Idx != -1)
+			int ultraInstinctIdx = GetRuntimeUltraInstinctTransformationIndex();
+			if (ultraInstinctIdx != -1)
 			{
-				ret = TransformationBank.GetRuntimeTransformationState(UI_Idx) as MainTransformationState;
+				ret = TransformationBank.GetRuntimeTransformationState(ultraInstinctIdx) as MainTransformationState;
 			}
 
 			return ret;
@@ -526,7 +526,7 @@ namespace NS_ZenbeVex
 		protected override bool InitUI()
 		{
 			CharacterModData charModData = CharacterModDataManager.GetCharacterNameData(GetComponent<CachedCharacterName>().m_cachedValue);
-			if (UIManager.Get().FindHUDUIElement("UI_TransformationDisplay") is UI_TransformationDisplay turretImageUIElement && turretImageUIElement.Init(this, GetComponent<PowerLevelHandler>(), charModData.GetCharacterSkillFamilyName((int)ETransformableSkillSlots.TRANSFORM)))
+			if (UIManager.Get().FindHUDUIElement("UI_TransformationDisplay") is UI_TransformationDisplay transformationDisplay && transformationDisplay.Init(this, GetComponent<PowerLevelHandler>(), charModData.GetCharacterSkillFamilyName((int)ETransformableSkillSlots.TRANSFORM)))
 			{
 				return true;
 			}
@@ -1081,16 +1081,16 @@ namespace NS_ZenbeVex
 			if (mTState != null && mTState.IsUltraInstinct())
 			{
 				float defaultDodgeChance = KingUtil.PercentToMult(65);
-				float defaultPercentHealthDrain = KingUtil.PercentToMult(5);
+				float defaultPercentKiDrain = KingUtil.PercentToMult(5);
 				if (mTState.RuntimeValues.GetCurrentLevel() >= mTState.RuntimeValues.GetLevelForUltraInstinctMastery())
 				{
 					defaultDodgeChance += KingUtil.PercentToMult(20);
-					defaultPercentHealthDrain -= KingUtil.PercentToMult(2);
+					defaultPercentKiDrain -= KingUtil.PercentToMult(2);
 				}
 
-				if (UnityEngine.Random.Range(0f, 1f) <= defaultDodgeChance && GetKiHandler() != null && GetKiHandler().GetCurrentKiRatio() > defaultPercentHealthDrain)
+				if (UnityEngine.Random.Range(0f, 1f) <= defaultDodgeChance && GetKiHandler() != null && GetKiHandler().GetCurrentKiRatio() > defaultPercentKiDrain)
 				{
-					float kiLoss = GetKiHandler().GetMaxKi() * defaultPercentHealthDrain;
+					float kiLoss = GetKiHandler().GetMaxKi() * defaultPercentKiDrain;
 					if (IsAuthority())
 					{
 						GetKiHandler().AddCurrentKi(-kiLoss);

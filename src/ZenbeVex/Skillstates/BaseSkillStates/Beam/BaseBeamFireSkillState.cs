@@ -226,8 +226,8 @@ namespace NS_ZenbeVex
             {
                 foreach (ParticleSystem system in currentBeamFX.GetComponentsInChildren<ParticleSystem>())
                 {
-                    ParticleSystem.MainModule main2 = system.main;
-                    main2.startSize = main2.startSize.constant * fxScale;
+                    ParticleSystem.MainModule main = system.main;
+                    main.startSize = main.startSize.constant * fxScale;
                 }
             }
 
