@@ -72,7 +72,7 @@ namespace NS_ZenbeVex
                 // Prevent taking damage for the duration of the skill
                 GetNetworkHandler().ApplyBuffNetworked(characterBody.gameObject, RoR2Content.Buffs.Immune.buffIndex, SKILL_END_TIME + 1f);
 
-                MainPlugin.CreateCameraShake(transform.position, FIRE_TIME, DAMAGE_MULT, 0.25f, 180, 0, false);
+                MainPlugin.CreateCameraShake(transform.position, FIRE_TIME, 100, 0.25f, 180, 0, false);
             }
         }
 
@@ -134,7 +134,7 @@ namespace NS_ZenbeVex
 
             if (isAuthority)
             {
-                MainPlugin.CreateCameraShake(transform.position, BEAM_DURATION, DAMAGE_MULT, 0.7f, 180, 0, false);
+                MainPlugin.CreateCameraShake(transform.position, BEAM_DURATION, 100, 0.7f, 180, 0, false);
 
                 if (m_isLeader)
                 {
