@@ -27,11 +27,11 @@ namespace NS_ZenbeVex
                 float percentKiCost = GetCalculatedKiCostToExecute(PercentKiCostToExecute, skillSlot.cooldownScale);
                 if (baseKiCost != 0f)
                 {
-                    GetKiHandler(skillSlot).AddCurrentKi(0f - baseKiCost);
+                    GetKiHandler(skillSlot).AddCurrentKi(-baseKiCost);
                 }
                 if (percentKiCost > 0f)
                 {
-                    GetKiHandler(skillSlot).AddCurrentKi(0f - percentKiCost * GetKiHandler(skillSlot).GetMaxKi());
+                    GetKiHandler(skillSlot).AddCurrentKi(-percentKiCost * GetKiHandler(skillSlot).GetMaxKi());
                 }
                 if (MainPlugin.DEBUG_NO_COOLDOWN)
                 {
