@@ -294,5 +294,24 @@ namespace ZenbeVex.Tests
 
             Assert.Equal(80, ultraInstinct.GetTotalMasteryLevelsToUnlock());
         }
+
+        // A pack's cutscene keeps the default forceToGround: the body is teleported to the ground through a
+        // spawned helper object, which is destroyed afterwards, not the body
+        [Fact]
+        public void ACutsceneStartedInTheAirTeleportsTheBodyDownAndDestroysOnlyTheHelper()
+        {
+            StartRun();
+            Play("Space", "wait 0.2");
+            CharacterBody body = Player;
+            Assert.False(body.characterMotor.isGrounded);
+
+            body.GetComponent<EntityStateMachine>().SetState(new TransformationCutsceneState { cutsceneTime = 1f });
+            Play("wait 0.1");
+
+            Assert.Same(body, Player);
+            Assert.True(body.gameObject.activeInHierarchy);
+            Assert.True(body.characterMotor.isGrounded);
+            Assert.DoesNotContain(StandIn.Engine.AllGameObjects(), go => go.activeInHierarchy && go.name.StartsWith("HelperPrefab"));
+        }
     }
 }

@@ -230,7 +230,7 @@ namespace NS_ZenbeVex
 				{
 					EffectManager.SimpleEffect(teleportEffectPrefab, helperObject.transform.position, Quaternion.identity, true);
 				}
-				Destroy(gameObject);
+				Destroy(helperObject);
 			}
 
 			Destroy(helperCard);
